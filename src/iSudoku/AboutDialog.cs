@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Syrobex.iSuDoKu.Utilities;
+using Syrobex.iSudoku.Utilities;
 
-namespace Syrobex.iSuDoKu
+namespace Syrobex.iSudoku
 {
 	/// <summary>
 	/// Summary description for About.

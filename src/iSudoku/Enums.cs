@@ -12,6 +12,17 @@ namespace Syrobex.iSudoku
         AddOne      = 0
     }
 
+    [Flags]
+    public enum CandidatesChanges : byte
+    {
+        ConvertedFromDirect     = 32,
+        ConvertedFromCandidates = 16,
+        ClearAllCandidates      = 8,
+        UserSetCandidates       = 4,
+        AutoSetCandidates       = 2,
+        AutoUpdateCandidates    = 1
+    }
+
     public enum CreateMode
     {
         DesignMode      = 1,
@@ -131,6 +142,25 @@ namespace Syrobex.iSudoku
         public ushort       Position;
         public FastBitArray Numbers;
         public byte         UserAction;
+
+        public static class CandidatesActionType
+        {
+            public const byte ClearAllCandidates = 8;
+            public const byte ClearAll = 4;
+        }
+    }
+
+    [Flags]
+    public enum UserActions : byte
+    {
+        EnterMultiCandidates    = 128,
+        RemoveCandidate         = 64,
+        EnterCandidate          = 32,
+        RemoveCurrent           = 16,
+        EnterAll                = 8,
+        EnterCurrent            = 4,
+        CandidatesHint          = 2,
+        DirectHint              = 1
     }
 
     #endregion

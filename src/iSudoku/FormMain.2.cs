@@ -453,7 +453,7 @@ namespace Syrobex.iSudoku
         }
 
         private void SetLanguageCheck() {
-            if (Preferences.Language == LanguageName.ENGLISH) {
+            if (Preferences.Language == LanguageName.English) {
                 this.englishToolStripMenuItem.Checked = true;
             }
             else if (Preferences.Language == LanguageName.SimplifiedChinese) {

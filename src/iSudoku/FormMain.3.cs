@@ -123,7 +123,7 @@ namespace Syrobex.iSudoku
             }
 
             if (!Preferences.RightButtonForPencil
-                && Preferences.DialerType == DialerType.NumberSelecting
+                && Preferences.DialerType == DialerType.None
                 && Preferences.AllowKeyboardInput)
             {
                 if (!e.Alt && !e.Control && !e.Shift)

@@ -151,7 +151,7 @@ namespace Syrobex.iSudoku
         private void miToolsDoNotUseDialerPad_Click(object sender, EventArgs e)
         {
             this.doNotUseDialerPadToolStripMenuItem.Checked = !this.doNotUseDialerPadToolStripMenuItem.Checked;
-            DialerType type = this.doNotUseDialerPadToolStripMenuItem.Checked ? DialerType.None : DialerType.BuildIn;
+            DialerType type = this.doNotUseDialerPadToolStripMenuItem.Checked ? DialerType.None : DialerType.Round;
             Preferences.DialerType = type;
         }
 

@@ -3,9 +3,9 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Diagnostics;
-using Syrobex.iSuDoKu.Utilities;
+using Syrobex.iSudoku.Utilities;
 
-namespace Syrobex.iSuDoKu
+namespace Syrobex.iSudoku
 {
 	/// <summary>
 	/// Summary description for Registration.

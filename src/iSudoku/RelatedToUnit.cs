@@ -7,7 +7,7 @@
  * of a candidate removal. Both action classes keep an IsEmpty flag that ClearAll resets to true,
  * and SolePosition holds an optional index where negative means none.
  */
-namespace Syrobex.iSuDoKu {
+namespace Syrobex.iSudoku {
     using global::System;
     using global::System.Collections;
     using global::System.Collections.Generic;

@@ -3,7 +3,6 @@
  * at the end, and the indexer casts items back on read.
  */
 using System.Collections;
-using Syrobex.iSudoku.Definitions;
 
 namespace Syrobex.iSudoku.Collections
 {

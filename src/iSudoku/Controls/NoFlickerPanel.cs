@@ -6,7 +6,7 @@
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-namespace Syrobex.iSuDoKu.Controls
+namespace Syrobex.iSudoku.Controls
 {
     /// <summary>
     /// A Panel with Paint stuff

@@ -256,7 +256,7 @@ namespace Syrobex.iSudoku.Controls
 		{
 			// Recalculate the rectangle of puzzle and the size of cell
 			Syrobex.iSudoku.Paint.PaintHelper.OnSizeChangeCalculateFrame(this.ClientRectangle, ref _rectPuzzle, ref _cellSize);
-			if (Preferences.DialerType != DialerType.kNone)
+			if (Preferences.DialerType != DialerType.None)
 				CreateDialerPad(true);
 			PrepareFonts();
 			Invalidate();
@@ -264,14 +264,40 @@ namespace Syrobex.iSudoku.Controls
 		}
 		
 		/// <summary>
+		/// Builds the fonts of the digits, the pencil marks, the indices and the design marks from
+		/// the cell size, disposing the old ones.
+		/// </summary>
+		private void PrepareFonts()
+		{
+			float cell = Math.Max(4f, (float)_cellSize);
+			BoxDimension box = (BoxDimension)PuzzleState.allPossibleBoxSizes[(int)Preferences.PuzzleSize];
+			Font pen = new Font(FontFamily.GenericSansSerif, cell * 0.6f, FontStyle.Bold, GraphicsUnit.Pixel);
+			Font pencil = new Font(FontFamily.GenericSansSerif, cell * 0.75f / Math.Max(box.Width, box.Height), GraphicsUnit.Pixel);
+			Font indices = new Font(FontFamily.GenericSansSerif, cell * 0.3f, GraphicsUnit.Pixel);
+			Font design = new Font(FontFamily.GenericSansSerif, cell * 0.75f / Math.Max(box.Width, box.Height), FontStyle.Bold, GraphicsUnit.Pixel);
+			if (_fontPen != null)
+				_fontPen.Dispose();
+			if (_fontPencil != null)
+				_fontPencil.Dispose();
+			if (_fontIndices != null)
+				_fontIndices.Dispose();
+			if (_fontDesign != null)
+				_fontDesign.Dispose();
+			_fontPen = pen;
+			_fontPencil = pencil;
+			_fontIndices = indices;
+			_fontDesign = design;
+		}
+
+		/// <summary>
 		/// In solver mode with an open dialer, movement goes to the dialer; otherwise, and always
 		/// in design mode, it updates the hovered cell.
 		/// </summary>
 		private void SudokuPanel_MouseMove(object sender, MouseEventArgs e)
 		{
-			if (Preferences.CreateMode == CreateMode.SolverMode)
+			if (Preferences.CreateMode == CreateMode.NormalMode)
 			{
-				if (Preferences.DialerType == DialerType.kNone)
+				if (Preferences.DialerType == DialerType.None)
 					OnMouseMove(sender, e);
 
 				else if (_dialerHelper != null && _dialerHelper.DialerOn)
@@ -404,7 +430,7 @@ namespace Syrobex.iSudoku.Controls
 		/// </summary>
 		private void SudokuPanel_MouseDown(object sender, MouseEventArgs e)
 		{
-			if (Preferences.CreateMode == CreateMode.SolverMode)
+			if (Preferences.CreateMode == CreateMode.NormalMode)
 			{
 				if (_menuOpen)
 					_menuOpen = false;
@@ -412,7 +438,7 @@ namespace Syrobex.iSudoku.Controls
 					System.Media.SystemSounds.Beep.Play();
 				else
 				{
-					if (Preferences.DialerType == DialerType.kNone)
+					if (Preferences.DialerType == DialerType.None)
 						OnMouseDown(sender, e);
 
 					else if (!_dialerHelper.DialerLocked)
@@ -679,7 +705,7 @@ namespace Syrobex.iSudoku.Controls
 		/// </summary>
 		private void OnMouseDown(object sender, MouseEventArgs e)
 		{
-			if (Preferences.DialerType == DialerType.kNone)
+			if (Preferences.DialerType == DialerType.None)
 			{
 				if (e.Button == MouseButtons.Left)
 				{
@@ -914,7 +940,7 @@ namespace Syrobex.iSudoku.Controls
 				}
 			}
 
-			if (Preferences.DialerType != DialerType.kNone)
+			if (Preferences.DialerType != DialerType.None)
 			{
 				if (_aniTimer == null)
 					InitializeAniTimer();
@@ -1387,9 +1413,9 @@ namespace Syrobex.iSudoku.Controls
 			// s is used as the grid side in cells; the box size for that side gives the block
 			// width in cells and the block height in cells.
 			int s = ((int)Preferences.PuzzleSize), blockMarker = 0, index = 0, blockIndex = 0,
-				height = (((BoxSize)PuzzleState.allPossibleBoxSizes[s]).Height);
+				height = (((BoxDimension)PuzzleState.allPossibleBoxSizes[s]).Height);
 			Rectangle blockRect = new Rectangle();
-			blockRect.Width = (int)_cellSize * (((BoxSize)PuzzleState.allPossibleBoxSizes[s]).Width);
+			blockRect.Width = (int)_cellSize * (((BoxDimension)PuzzleState.allPossibleBoxSizes[s]).Width);
 			blockRect.Height = (int)_cellSize * height;
 
 			SolidBrush blockBrush1 = new SolidBrush(Preferences.BlockColor1),
@@ -1398,7 +1424,7 @@ namespace Syrobex.iSudoku.Controls
 			// One rectangle per box, stepping index by the box width across rows of cells. With a
 			// side of 9 and 3×3 boxes, index runs 0, 3, 6, 9… and gives box origins at cells
 			// (0,0), (3,0), (6,0), (0,3)….
-			for (int i = 0, j = (((BoxSize)PuzzleState.allPossibleBoxSizes[s]).Width) * height; i < j; ++i)
+			for (int i = 0, j = (((BoxDimension)PuzzleState.allPossibleBoxSizes[s]).Width) * height; i < j; ++i)
 			{
 				blockRect.X = _rectPuzzle.X + (int)_cellSize * (index % s);
 				blockRect.Y = _rectPuzzle.Y + (int)_cellSize * (index / s) * height;
@@ -1418,7 +1444,7 @@ namespace Syrobex.iSudoku.Controls
 				if ((blockIndex + 1) % height == 0 && height % 2 == 0)
 						++blockMarker;
 
-				index += (((BoxSize)PuzzleState.allPossibleBoxSizes[s]).Width);
+				index += (((BoxDimension)PuzzleState.allPossibleBoxSizes[s]).Width);
 				++blockIndex;
 			}
 
@@ -1464,7 +1490,7 @@ namespace Syrobex.iSudoku.Controls
 			FastBitArray[] candidates = _possibleCandidates;
 			bool finished = Finished;
 
-			if (puzzle != null && Preferences.CreateMode == CreateMode.SolverMode)
+			if (puzzle != null && Preferences.CreateMode == CreateMode.NormalMode)
 			{
 				DrawFiltering(g);
 
@@ -1520,7 +1546,7 @@ namespace Syrobex.iSudoku.Controls
 						}
 					}
 				}
-				else if (Preferences.Mode == SolvingMode.DirectLogicMode)
+				else if (Preferences.Mode == SolvingMode.DirectMode)
 				{
 					// Direct-logic hints come from MessageActionAnalyzer.DLogicAction. The
 					// action's own cell is shaded last, so it stays visible over every unit fill
@@ -1729,7 +1755,7 @@ namespace Syrobex.iSudoku.Controls
 				heightPoint2 = _rectPuzzle.Y + _rectPuzzle.Height;
 			Pen thinPen = new Pen(Preferences.FrameColor);	// Set the width of border to 1 pixel
 			Pen thickPen = new Pen(Preferences.FrameColor, 2);
-			var ps = (BoxSize)PuzzleState.allPossibleBoxSizes[(int)Preferences.PuzzleSize];
+			var ps = (BoxDimension)PuzzleState.allPossibleBoxSizes[(int)Preferences.PuzzleSize];
 			for (int i = 1, count = s - 1; i <= count; ++i)
 			{
 				Pen pen;

@@ -4,33 +4,33 @@
  * 0, so a zero can never be stored as a present value. Reading Value on an empty element throws,
  * and the equality operators check the flag before comparing any bytes.
  */
-namespace Syrobex.iSuDoKu.ElementType {
+namespace Syrobex.iSudoku.ElementType {
     using System;
 
     /// <summary>
     /// A variant type that is implemented as a structure and that corresponds
     /// to elements of a sudoku puzzle that have the byte type.
     /// </summary>
-    public struct SuDoKuByte
+    public struct SudokuByte
     {
         private byte _b;
         private bool _hasValue;
 
         /// <summary>
-        /// Initializes a new instance of the SuDoKuByte structure to the
+        /// Initializes a new instance of the SudokuByte structure to the
         /// specified value.
         /// </summary>
         /// <param name="b">A value type.</param>
-        public SuDoKuByte(byte b)
+        public SudokuByte(byte b)
         {
             _b = b;
-            // Zero becomes empty here; default(SuDoKuByte) is empty as well, since its fields
+            // Zero becomes empty here; default(SudokuByte) is empty as well, since its fields
             // start as 0 and false.
             _hasValue = (b != 0);
         }
 
         /// <summary>
-        /// Gets the value of the current SuDoKuByte structure if it has
+        /// Gets the value of the current SudokuByte structure if it has
         /// been assigned a valid underlying value..
         /// </summary>
         public byte Value
@@ -49,7 +49,7 @@ namespace Syrobex.iSuDoKu.ElementType {
         }
 
         /// <summary>
-        /// Gets a value indicating whether the current SuDoKuByte
+        /// Gets a value indicating whether the current SudokuByte
         /// structure has a valid underlying value of its underlying type.
         /// </summary>
         public bool HasValue {
@@ -62,27 +62,27 @@ namespace Syrobex.iSuDoKu.ElementType {
         /// Unlike Value, this returns the stored byte with no check, so an empty element yields 0
         /// rather than throwing.
         /// </summary>
-        public byte op_Implicit() {
-            return _b;
+        public static explicit operator byte(SudokuByte value) {
+            return value._b;
         }
 
-        public static implicit operator SuDoKuByte(byte b) {
-            SuDoKuByte sdk;
+        public static implicit operator SudokuByte(byte b) {
+            SudokuByte sdk;
             sdk._b = b;
             sdk._hasValue = (b != 0);
             return sdk;
         }
 
-        public static bool operator ==(byte b, SuDoKuByte value) {
+        public static bool operator ==(byte b, SudokuByte value) {
             return (value == b);
         }
 
-        public static bool operator ==(SuDoKuByte value, byte b) {
+        public static bool operator ==(SudokuByte value, byte b) {
             // An empty element is unequal to every byte, 0 included: empty == 0 is false.
             return value.HasValue ? (value.Value == b) : false;
         }
 
-        public static bool operator ==(SuDoKuByte value1, SuDoKuByte value2) {
+        public static bool operator ==(SudokuByte value1, SudokuByte value2) {
             // Two empty elements are equal; an empty and a filled one never are, whatever bytes
             // they store.
             return (
@@ -91,15 +91,15 @@ namespace Syrobex.iSuDoKu.ElementType {
             );
         }
 
-        public static bool operator !=(byte b, SuDoKuByte value) {
+        public static bool operator !=(byte b, SudokuByte value) {
             return !(value == b);
         }
 
-        public static bool operator !=(SuDoKuByte value, byte b) {
+        public static bool operator !=(SudokuByte value, byte b) {
             return (!value.HasValue || value.Value != b);
         }
 
-        public static bool operator !=(SuDoKuByte value1, SuDoKuByte value2) {
+        public static bool operator !=(SudokuByte value1, SudokuByte value2) {
             return !(value1 == value2);
         }
     }

@@ -5,32 +5,32 @@
  * empty. The comparison operators check the flag first, so empty elements compare equal only with
  * each other.
  */
-namespace Syrobex.iSuDoKu.ElementType {
+namespace Syrobex.iSudoku.ElementType {
     using System;
 
     /// <summary>
     /// A variant type that is implemented as a structure and that corresponds
     /// to elements of a sudoku puzzle that have the int type.
     /// </summary>
-    public struct SuDoKuInt
+    public struct SudokuInt
     {
         private int _i;
         private bool _hasValue;
 
         /// <summary>
-        /// Initializes a new instance of the SuDoKuInt structure to the
+        /// Initializes a new instance of the SudokuInt structure to the
         /// specified value.
         /// </summary>
         /// <param name="i">A value type.</param>
-        public SuDoKuInt(int i)
+        public SudokuInt(int i)
         {
             _i = i;
-            // new SuDoKuInt(0) is empty, the same as the default struct.
+            // new SudokuInt(0) is empty, the same as the default struct.
             _hasValue = (i != 0);
         }
 
         /// <summary>
-        /// Gets the value of the current SuDoKuInt structure if it has
+        /// Gets the value of the current SudokuInt structure if it has
         /// been assigned a valid underlying value..
         /// </summary>
         public int Value {
@@ -48,7 +48,7 @@ namespace Syrobex.iSuDoKu.ElementType {
         }
 
         /// <summary>
-        /// Gets a value indicating whether the current SuDoKuInt
+        /// Gets a value indicating whether the current SudokuInt
         /// structure has a valid underlying value of its underlying type.
         /// </summary>
         public bool HasValue {
@@ -61,44 +61,44 @@ namespace Syrobex.iSuDoKu.ElementType {
         /// Bypasses the has-value check and hands back the raw int, which is 0 for an empty
         /// element.
         /// </summary>
-        public int op_Implicit() {
-            return _i;
+        public static explicit operator int(SudokuInt value) {
+            return value._i;
         }
 
-        public static implicit operator SuDoKuInt(int i) {
-            SuDoKuInt sdk;
+        public static implicit operator SudokuInt(int i) {
+            SudokuInt sdk;
             sdk._i = i;
             sdk._hasValue = (i != 0);
             return sdk;
         }
 
-        public static bool operator ==(int i, SuDoKuInt value) {
+        public static bool operator ==(int i, SudokuInt value) {
             return (value == i);
         }
 
-        public static bool operator ==(SuDoKuInt value, int i) {
+        public static bool operator ==(SudokuInt value, int i) {
             // An empty element compared with any int, 0 included, gives false.
             return value.HasValue ? (value.Value == i) : false;
         }
 
-        public static bool operator ==(SuDoKuInt value1, SuDoKuInt value2) {
+        public static bool operator ==(SudokuInt value1, SudokuInt value2) {
             return (
                 (!value1.HasValue && !value2.HasValue)
                 || (value1.HasValue && value2.HasValue && (value1.Value == value2.Value))
             );
         }
 
-        public static bool operator !=(int i, SuDoKuInt value) {
+        public static bool operator !=(int i, SudokuInt value) {
             return !(value == i);
         }
 
-        public static bool operator !=(SuDoKuInt value, int i) {
+        public static bool operator !=(SudokuInt value, int i) {
             // The exact inverse of ==: an empty element differs from every int, so empty != 0 is
             // true.
             return value.HasValue ? (value.Value != i) : true;
         }
 
-        public static bool operator !=(SuDoKuInt value1, SuDoKuInt value2) {
+        public static bool operator !=(SudokuInt value1, SudokuInt value2) {
             return !(value1 == value2);
         }
     }

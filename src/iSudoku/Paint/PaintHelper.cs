@@ -10,7 +10,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-namespace Syrobex.iSuDoKu.Paint
+namespace Syrobex.iSudoku.Paint
 {
     /// <summary>
     /// This class holds all functions called inside OnPaint Event
@@ -283,7 +283,7 @@ namespace Syrobex.iSuDoKu.Paint
 
             puzSize = (Int32)Preferences.PuzzleSize;
             // The box dimensions, in cells, are looked up by the current puzzle size.
-            ElementType.BoxSize s = (ElementType.BoxSize)PuzzleState.allPossibleBoxSizes[puzSize];
+            ElementType.BoxDimension s = (ElementType.BoxDimension)PuzzleState.allPossibleBoxSizes[puzSize];
 
             boxWidth = s.Width;
             // factor lays the boxes end to end in one line of cells, so factor % puzSize is the
@@ -389,6 +389,30 @@ namespace Syrobex.iSuDoKu.Paint
         public static Int32 GetPencilNumberInRectangle(Rectangle rectPuzzle, uint cellSize, Point pt, Point mousePosition)
         {
             return GetPencilNumberInRectangle(GetCellRectangleOnPos(rectPuzzle, cellSize, pt), mousePosition);
+        }
+
+        /// <summary>
+        /// The rectangle of the pencil mark for number (1 to PuzzleSize) within the cell
+        /// rectangle; the marks are laid out like the cells of one box.
+        /// </summary>
+        public static Rectangle GetPencilPositionInRectangle(Rectangle cellRectangle, Int32 number)
+        {
+            ElementType.BoxDimension s = (ElementType.BoxDimension)PuzzleState.allPossibleBoxSizes[(Int32)Preferences.PuzzleSize];
+            Int32 width = cellRectangle.Width / s.Width;
+            Int32 height = cellRectangle.Height / s.Height;
+            return new Rectangle(cellRectangle.X + ((number - 1) % s.Width) * width,
+                cellRectangle.Y + ((number - 1) / s.Width) * height, width, height);
+        }
+
+        /// <summary>
+        /// The pencil mark number (1 to PuzzleSize) under mousePosition within the cell rectangle.
+        /// </summary>
+        public static Int32 GetPencilNumberInRectangle(Rectangle cellRectangle, Point mousePosition)
+        {
+            ElementType.BoxDimension s = (ElementType.BoxDimension)PuzzleState.allPossibleBoxSizes[(Int32)Preferences.PuzzleSize];
+            Int32 column = Math.Min(s.Width - 1, Math.Max(0, (mousePosition.X - cellRectangle.X) * s.Width / Math.Max(1, cellRectangle.Width)));
+            Int32 row = Math.Min(s.Height - 1, Math.Max(0, (mousePosition.Y - cellRectangle.Y) * s.Height / Math.Max(1, cellRectangle.Height)));
+            return row * s.Width + column + 1;
         }
 
         #endregion

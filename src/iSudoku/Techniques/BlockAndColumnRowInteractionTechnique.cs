@@ -360,15 +360,7 @@ namespace Syrobex.iSudoku.Techniques
                 puzzleUnits[i] = puzzleUnit;
             }
 
-            if (message != null)
-            {
-                message.TechniqueSource = this;
-                message.Positions = positions;
-                message.PuzzleUnits = puzzleUnits;
-                message.AffectedCells = changedCells;
-                message.Value = (int)soleNumber;
-                message.AdditionalInfo = null;
-            }
+            SaveMessage(message, this, positions, puzzleUnits, changedCells, (int)soleNumber, null);
         }
 
 		#endregion

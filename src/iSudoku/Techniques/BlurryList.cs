@@ -8,7 +8,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Syrobex.iSuDoKu.Techniques
+namespace Syrobex.iSudoku.Techniques
 {
     /// <summary>
     /// Holds list of all link structures (BlurryStructure) forming one

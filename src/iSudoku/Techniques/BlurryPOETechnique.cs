@@ -551,7 +551,7 @@ namespace Syrobex.iSudoku.Techniques
             // and unfilled[0] exists.
             item = new BlurryStructure();
             item.RABlurryList = tree;
-            item.UnfilledNumberList = TechniqueBase.CloneUIGenericList(unfilled);
+            item.UnfilledNumberList = CloneUIGenericList(unfilled);
             // The group's unit pair names the row, column or box holding all its cells, taken from
             // its first cell.
             UnitNumberPair unitPair = TechniqueBase.GetUnitNumberPair(state, InSameBlock, unfilled[0]);

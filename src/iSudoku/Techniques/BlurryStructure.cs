@@ -8,7 +8,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Syrobex.iSuDoKu.Techniques
+namespace Syrobex.iSudoku.Techniques
 {
     /// <summary>
     /// This structure and all its data is used to handle the Alternate Inference

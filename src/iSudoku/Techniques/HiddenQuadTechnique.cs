@@ -1,6 +1,5 @@
 namespace Syrobex.iSudoku.Techniques
 {
-    using Syrobex.iSudoku.Expanders;
     using Syrobex.iSudoku.Utilities;
 
     internal sealed class HiddenQuadTechnique : HiddenSubsetTechnique

@@ -4,7 +4,6 @@ namespace Syrobex.iSudoku.Techniques
     using System.Collections;
     using Syrobex.iSudoku.Collections;
     using Syrobex.iSudoku.ElementType;
-    using Syrobex.iSudoku.Expanders;
     using Syrobex.iSudoku.Utilities;
 
     internal abstract partial class HiddenSubsetTechnique : CandidatesTechnique
@@ -12,6 +11,12 @@ namespace Syrobex.iSudoku.Techniques
         private int _subsetSize;
 
         private int[] _foundLocations;
+
+        protected HiddenSubsetTechnique(int subsetSize)
+        {
+            _subsetSize = subsetSize;
+            _foundLocations = new int[subsetSize];
+        }
 
         private int EliminateHiddenSubsets(FastBitArray[] possibleCandidates, PuzzleUnit puzzleUnit, int unitNumber,
             ref bool soleFound, SudokuMessage message, bool doElimination)

@@ -11,6 +11,12 @@ namespace Syrobex.iSudoku.Techniques
 
         private int[] _foundLocations;
 
+        protected NakedSubsetTechnique(int subsetSize)
+        {
+            _subsetSize = subsetSize;
+            _foundLocations = new int[subsetSize];
+        }
+
         public override bool Execute(PuzzleState state, FastBitArray[] possibleCandidates, ref int numberOfChanges, SudokuMessage message, bool doElimination)
         {
             numberOfChanges = 0;

@@ -2,7 +2,6 @@ namespace Syrobex.iSudoku.Techniques
 {
     using System.Collections;
     using Syrobex.iSudoku.ElementType;
-    using Syrobex.iSudoku.Expanders;
     using Syrobex.iSudoku.Utilities;
 
     internal sealed class XwingTechnique : CandidatesTechnique

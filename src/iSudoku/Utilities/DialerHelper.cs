@@ -3,9 +3,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 
-using Syrobex.iSuDoKu.ElementType;
+using Syrobex.iSudoku.ElementType;
 
-namespace Syrobex.iSuDoKu.Utilities
+namespace Syrobex.iSudoku.Utilities
 {
 	/// <summary>
 	/// Pop-up ring of round number buttons drawn around a cell; owns the font, the buttons and the
@@ -258,7 +258,7 @@ namespace Syrobex.iSuDoKu.Utilities
 			{
 				switch (Preferences.DialerAnimationType)
 				{
-					case DialerAnimationType.Expand:
+					case DialerAnimationType.FadeInFadeOut:
 						_totalSteps = 12;
 						break;
 					case DialerAnimationType.Spoke:
@@ -515,7 +515,7 @@ namespace Syrobex.iSuDoKu.Utilities
 			Rectangle rcDrop = new Rectangle();
 
 			if (Preferences.UseDialerAnimation
-				&& Preferences.DialerAnimationType == DialerAnimationType.Expand)
+				&& Preferences.DialerAnimationType == DialerAnimationType.FadeInFadeOut)
 			{
 				int recountedSteps = _totalSteps;
 				// Fade step: 255/n each tick. With 12 steps, eachStep = 21 and the alpha at tick 1
@@ -576,7 +576,7 @@ namespace Syrobex.iSuDoKu.Utilities
 					// face is drawn.
 					rcDrop.Offset(2, 2);
 					// Check if the button is selected.
-					if ((InputMode.OpenBoxMode == Preferences.InputMode
+					if ((InputMode.PenMode == Preferences.InputMode
 						&& _selectedNumber == i + 1)
 						|| (InputMode.PencilMode == Preferences.InputMode
 						&& _selectedCandidates[i]))
@@ -628,7 +628,7 @@ namespace Syrobex.iSuDoKu.Utilities
 					{
 						rcDrop.Offset(2, 2);
 						// Check if the button is selected.
-						if ((InputMode.OpenBoxMode == Preferences.InputMode
+						if ((InputMode.PenMode == Preferences.InputMode
 							&& _selectedNumber == i + 1)
 							|| (InputMode.PencilMode == Preferences.InputMode
 							&& _selectedCandidates[i]))
@@ -774,7 +774,7 @@ namespace Syrobex.iSuDoKu.Utilities
 						// Handle multi-input feature
 						if (e.Button == MouseButtons.Left)
 						{
-							if (InputMode.OpenBoxMode == Preferences.InputMode)
+							if (InputMode.PenMode == Preferences.InputMode)
 							{
 								int nReg = (int)(i + 1);
 								if (_selectedNumber == nReg)
@@ -811,7 +811,7 @@ namespace Syrobex.iSuDoKu.Utilities
 					{
 						if (e.Button == MouseButtons.Left)
 						{
-							if (InputMode.OpenBoxMode == Preferences.InputMode)
+							if (InputMode.PenMode == Preferences.InputMode)
 							{
 								int nReg = (int)(i + 1);
 								if (_selectedNumber == nReg)

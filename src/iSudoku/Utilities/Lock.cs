@@ -3,7 +3,7 @@
  * body under that lock. Every Dispose call exits the monitor once, so each instance must be
  * disposed exactly once, on the thread that created it.
  */
-namespace Syrobex.iSuDoKu.Utilities {
+namespace Syrobex.iSudoku.Utilities {
     using System;
     using System.Threading;
     using System.Runtime.InteropServices;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using Syrobex.iSudoku.ElementType;
-using Syrobex.iSudoku.TechniqueHelper;
 using Syrobex.iSudoku.Techniques;
 
 namespace Syrobex.iSudoku.Utilities
@@ -143,7 +142,7 @@ namespace Syrobex.iSudoku.Utilities
                             for (int j = 0; j < MessageActionAnalyzer._dlogicAction.RelatedActionsList.Count; j++)
                             {
                                 RelatedActions acts = MessageActionAnalyzer._dlogicAction.RelatedActionsList[j];
-                                if (acts.UNCellsKilled.puzzleUnit != PuzzleUnit.None && acts.UNCellsKilled.CompareTo(MessageActionAnalyzer._dlogicAction.UNPair) != 0)
+                                if (acts.UNCellsKilled.puzzleUnit != PuzzleUnit.Unknown && acts.UNCellsKilled.CompareTo(MessageActionAnalyzer._dlogicAction.UNPair) != 0)
                                 {
                                     if (MessageActionAnalyzer._dlogicAction.RelatedUnits == null)
                                     {

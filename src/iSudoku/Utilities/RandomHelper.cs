@@ -2,7 +2,7 @@
  * Draws random integers from one shared RNGCryptoServiceProvider, with every draw made under a
  * static lock object held through Lock.
  */
-namespace Syrobex.iSuDoKu.Utilities {
+namespace Syrobex.iSudoku.Utilities {
     using System;
     using System.Security.Cryptography;
 

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Globalization;
 
-namespace Syrobex.iSuDoKu.Utilities
+namespace Syrobex.iSudoku.Utilities
 {
 	/// <summary>
 	/// Helper class for Registration.

@@ -50,7 +50,7 @@ namespace Syrobex.iSudoku.Utilities
                         {
                             PuzzleDifficulty diff = (PuzzleDifficulty)int.Parse(value);
                             if (diff < PuzzleDifficulty.Easy ||
-                                diff > PuzzleDifficulty.ExtremelyDifficult)
+                                diff > PuzzleDifficulty.VeryHard)
                             {
                                 Preferences.PuzzleDifficulty = PuzzleDifficulty.Medium;
                             }
@@ -160,7 +160,7 @@ namespace Syrobex.iSudoku.Utilities
                             {
                                 diff = (PuzzleDifficulty)int.Parse(value);
                                 if (diff < PuzzleDifficulty.Easy ||
-                                    diff > PuzzleDifficulty.ExtremelyDifficult)
+                                    diff > PuzzleDifficulty.VeryHard)
                                 {
                                     Preferences.PuzzleDifficulty = PuzzleDifficulty.Medium;
                                 }
@@ -350,7 +350,7 @@ namespace Syrobex.iSudoku.Utilities
                             {
                                 int dtype = int.Parse(inputValue);
                                 if (dtype < (int)DialerType.None ||
-                                    dtype > (int)DialerType.ThreeByThree)
+                                    dtype > (int)DialerType.Square)
                                 {
                                     Preferences.DialerType = DialerType.None;
                                 }
@@ -373,7 +373,7 @@ namespace Syrobex.iSudoku.Utilities
                                     if (dialtype != null)
                                     {
                                         int atype = int.Parse(dialtype);
-                                        if (atype < (int)DialerAnimationType.None ||
+                                        if (atype < (int)DialerAnimationType.FadeInFadeOut ||
                                             atype > (int)DialerAnimationType.Spiral)
                                         {
                                             Preferences.DialerAnimationType = DialerAnimationType.Spiral;
@@ -715,10 +715,10 @@ namespace Syrobex.iSudoku.Utilities
                     if (fileValue != null)
                     {
                         int fileFormat = int.Parse(fileValue);
-                        if (fileFormat < (int)PuzzleFormat.KSudoku ||
-                            fileFormat > (int)PuzzleFormat.Pipes)
+                        if (fileFormat < (int)PuzzleFormat.OneLineCellNumber ||
+                            fileFormat > (int)PuzzleFormat.WithoutCandidates)
                         {
-                            fileFormat = (int)PuzzleFormat.KSudoku;
+                            fileFormat = (int)PuzzleFormat.OneLineCellNumber;
                         }
 
                         Preferences.FileSaveFormat = (PuzzleFormat)fileFormat;
@@ -793,10 +793,10 @@ namespace Syrobex.iSudoku.Utilities
                     if (clipValue != null)
                     {
                         int clipFormat = int.Parse(clipValue);
-                        if (clipFormat < (int)PuzzleFormat.KSudoku ||
-                            clipFormat > (int)PuzzleFormat.Pipes)
+                        if (clipFormat < (int)PuzzleFormat.OneLineCellNumber ||
+                            clipFormat > (int)PuzzleFormat.WithoutCandidates)
                         {
-                            clipFormat = (int)PuzzleFormat.KSudoku;
+                            clipFormat = (int)PuzzleFormat.OneLineCellNumber;
                         }
 
                         Preferences.CopyFormat = (PuzzleFormat)clipFormat;
@@ -1539,5 +1539,83 @@ namespace Syrobex.iSudoku.Utilities
                 return false;
             }
         }
+
+        #region Read Serial Number From Registry
+        /// <summary>
+        /// Returns the stored serial number. A missing key, a missing value or a value that is not
+        /// a string all give "".
+        /// </summary>
+        public static string ReadSerialNumber()
+        {
+            RegistryKey mainSubKey = null;
+            RegistryKey regSubKey = null;
+
+            try
+            {
+                mainSubKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Bluefield Soft\iSudoku", false);
+                if (mainSubKey != null)
+                {
+                    regSubKey = mainSubKey.OpenSubKey("Registration", false);
+                    if (regSubKey != null)
+                    {
+                        // The "as" cast turns a non-string value into null instead of throwing,
+                        // and that null then falls through to the "" result.
+                        string NULL = regSubKey.GetValue("SerialNumber") as string;
+                        if (NULL != null)
+                        {
+                            regSubKey.Close();
+                            mainSubKey.Close();
+
+                            return NULL;
+                        }
+                    }
+                }
+
+                throw new Exception();
+            }
+            catch (Exception)
+            {
+                return "";
+            }
+        }
+        #endregion
+
+        #region Save Serial Number to Registry
+        /// <summary>
+        /// Stores the serial number under the Registration subkey, creating keys as needed. It
+        /// returns false on any failure, including no write access to HKLM or a null serialNumber,
+        /// which SetValue rejects.
+        /// </summary>
+        public static bool SaveSerialNumber(string serialNumber)
+        {
+            RegistryKey mainSubKey = null;
+            RegistryKey regSubKey = null;
+
+            try
+            {
+                mainSubKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Bluefield Soft\iSudoku", RegistryKeyPermissionCheck.ReadWriteSubTree);
+                if (mainSubKey != null)
+                {
+                    regSubKey = mainSubKey.CreateSubKey("Registration", RegistryKeyPermissionCheck.Default);
+                    if (regSubKey != null)
+                    {
+                        regSubKey.SetValue("SerialNumber", serialNumber);
+
+                        regSubKey.Close();
+                        mainSubKey.Close();
+
+                        return true;
+                    }
+                }
+
+                // Reached only when CreateSubKey returned null, and reported as false.
+                throw new Exception();
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+        #endregion
     }
 }

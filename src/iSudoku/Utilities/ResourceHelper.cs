@@ -351,6 +351,11 @@ namespace Syrobex.iSudoku.Utilities
 
         private static string _solutionText;
         private static string _colonText;
+        private static string _trialLabel2Text;
+        private static string _trialLabel7Text;
+        private static string _registrateLabel4Text;
+        private static string _registrateText;
+        private static string _onlineRegistrateText;
         private static string _clipboardText;
         private static string _copyAsImageText;
         private static string _copyAsTextText;
@@ -1941,6 +1946,31 @@ namespace Syrobex.iSudoku.Utilities
             get { return _buyNowText; }
         }
 
+        public static string TrialLabel2Text
+        {
+            get { return _trialLabel2Text; }
+        }
+
+        public static string TrialLabel7Text
+        {
+            get { return _trialLabel7Text; }
+        }
+
+        public static string RegistrateLabel4Text
+        {
+            get { return _registrateLabel4Text; }
+        }
+
+        public static string RegistrateText
+        {
+            get { return _registrateText; }
+        }
+
+        public static string OnlineRegistrateText
+        {
+            get { return _onlineRegistrateText; }
+        }
+
         #endregion REGISTRATION
 
         #region GENERATE
@@ -3044,6 +3074,11 @@ namespace Syrobex.iSudoku.Utilities
             _keyText = _manager.GetString("KeyText", _ci);
             _buyNowText = _manager.GetString("BuyNowText", _ci);
             _registrateThanks = _manager.GetString("RegistrateThanks", _ci);
+            _trialLabel2Text = _manager.GetString("TrialLabel2Text", _ci);
+            _trialLabel7Text = _manager.GetString("TrialLabel7Text", _ci);
+            _registrateLabel4Text = _manager.GetString("RegistrateLabel4Text", _ci);
+            _registrateText = _manager.GetString("RegistrateText", _ci);
+            _onlineRegistrateText = _manager.GetString("OnlineRegistrateText", _ci);
             _generatingText = _manager.GetString("GeneratingText", _ci);
             _rMenuAutoUpdateCanText = _manager.GetString("RMenuAutoUpdateCanText", _ci);
             _ttRMenuAutoUpdateCanText = _manager.GetString("TTRMenuAutoUpdateCanText", _ci);
