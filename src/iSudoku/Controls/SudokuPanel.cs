@@ -441,7 +441,7 @@ namespace Syrobex.iSudoku.Controls
 					if (Preferences.DialerType == DialerType.None)
 						OnMouseDown(sender, e);
 
-					else if (!_dialerHelper.DialerLocked)
+					else if (!PrepareDialerPad().DialerLocked)
 					{
 						// When the dialer is closed, the click only opens it; nothing in the
 						// puzzle changes yet.
@@ -853,6 +853,19 @@ namespace Syrobex.iSudoku.Controls
 		}
 
 		/// <summary>
+		/// The dialer and its animation timer, built again when the dialer was switched on (from
+		/// the Tools menu) after they had been dropped.
+		/// </summary>
+		private DialerHelper PrepareDialerPad()
+		{
+			if (_dialerHelper == null)
+				CreateDialerPad(true);
+			if (_aniTimer == null)
+				InitializeAniTimer();
+			return _dialerHelper;
+		}
+
+		/// <summary>
 		/// Disposes the dialer; the next CreateDialerPad call builds a new one.
 		/// </summary>
 		public void ClearDialerPad()
@@ -1094,9 +1107,8 @@ namespace Syrobex.iSudoku.Controls
 				if (!original.HasValue)
 				{
 					int iPos = (int)PuzzleState.OnPointCalcPos(_currentPuzzle.PuzzleSize, ptInPuzzle);
-					// A new digit is reported as Changed; an erase is reported as AddOne, since
-					// the digit goes back into the neighbours' candidates.
-					CandidateChanges changes = (number != 0) ? CandidateChanges.Changed : CandidateChanges.AddOne;
+					// A new digit or mark is reported as AddOne, an erase as RemoveOne.
+					CandidateChanges changes = (number != 0) ? CandidateChanges.AddOne : CandidateChanges.RemoveOne;
 
 					if (Preferences.InputMode == InputMode.PenMode)
 					{
@@ -1160,7 +1172,7 @@ namespace Syrobex.iSudoku.Controls
 								_onPuzzleChanging();
 
 								// For an erase, number becomes the removed digit, so the callback
-								// reports it; for example, clearing a 7 reports {7} with AddOne.
+								// reports it; for example, clearing a 7 reports {7} with RemoveOne.
 								number = (int)_currentPuzzle[iPos];
 								_currentPuzzle[iPos] = new SudokuByte(0);
 								OnCellChanged(true, (uint)iPos, (uint)number);
@@ -1759,14 +1771,14 @@ namespace Syrobex.iSudoku.Controls
 			for (int i = 1, count = s - 1; i <= count; ++i)
 			{
 				Pen pen;
-				if (i % ps.Width == 0)
+				if (i % ps.Height == 0)
 					pen = thickPen;
 				else
 					pen = thinPen;
 
 				g.DrawLine(pen, _rectPuzzle.X, heightPoint1, widthPoint2, heightPoint1);
 
-				if (i % ps.Height == 0)
+				if (i % ps.Width == 0)
 					pen = thickPen;
 				else 
 					pen = thinPen;

@@ -283,6 +283,8 @@ namespace Syrobex.iSudoku.Utilities
 			_clicked = false;
 			_dialerIn = false;
 			_dialerLocked = false;
+			// A later click on no button must not replay this result.
+			_status = DialerNumberStatus.Unknown;
 		}
 
 		private void CalcButtonRectangle(int totalCounts)
