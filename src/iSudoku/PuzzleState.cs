@@ -632,7 +632,7 @@ namespace Syrobex.iSudoku
                 {
                     if (_solutions[idx + offset].HasValue)
                     {
-                        cell = _solutions[idx + offset].Value;
+                        cell = (byte)(_solutions[idx + offset].Value - 1);
                         if (bits.Get(cell))// if already set, means we have a conflict
                             return PuzzleStatus.CannotBeSolved;
                         bits.Set(cell, true); //otherwise we just set the bits[cell] to true
@@ -650,7 +650,7 @@ namespace Syrobex.iSudoku
                 {
                     if (_solutions[ci + rowPos].HasValue)
                     {
-                        cell = _solutions[ci + rowPos].Value;
+                        cell = (byte)(_solutions[ci + rowPos].Value - 1);
                         if (bits.Get(cell))
                             return PuzzleStatus.CannotBeSolved;
                         bits.Set(cell, true);
@@ -669,7 +669,7 @@ namespace Syrobex.iSudoku
                     colIndex = boxIndex[i, offset];
                     if (_solutions[colIndex].HasValue)
                     {
-                        cell = _solutions[colIndex].Value;
+                        cell = (byte)(_solutions[colIndex].Value - 1);
                         if (bits.Get(cell))
                             return PuzzleStatus.CannotBeSolved;
                         bits.Set(cell, true);

@@ -344,7 +344,7 @@ namespace Syrobex.iSudoku.Techniques
             // Prepares the first entry in the blurry list.
             BlurryStructure firstBS = new BlurryStructure();
 
-            firstBS.RABlurryList = raList;
+            firstBS.RABlurryList = raList ?? new List<RelatedActions>();
 
             firstBS.UnfilledNumberList = new List<uint>();
             firstBS.UnfilledNumberList.Add(unfilled[0]);
@@ -366,7 +366,7 @@ namespace Syrobex.iSudoku.Techniques
             // Prepares the second entry in the blurry list.
             BlurryStructure secondBS = new BlurryStructure();
 
-            secondBS.RABlurryList = raList2;
+            secondBS.RABlurryList = raList2 ?? new List<RelatedActions>();
 
             secondBS.UnfilledNumberList = new List<uint>();
             secondBS.UnfilledNumberList.Add(unfilled[1]);

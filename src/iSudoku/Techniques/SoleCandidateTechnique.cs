@@ -130,17 +130,16 @@ namespace Syrobex.iSudoku.Techniques
 
                 for (int x = 0; x < state.PuzzleSize; ++x)
                 {
-                    if (message != null)
+                    int t = unfNum[x];
+
+                    if (t == EMPTYCELL)
+                        unit = x + 1;
+                    else if (message != null)
                     {
                         if (affectedCells == null)
                             affectedCells = new ArrayList();
 
-                        int t = unfNum[x];
-
-                        if (t != EMPTYCELL)
-                            affectedCells.Add(t);
-                        else
-                            unit = x + 1;
+                        affectedCells.Add(t);
                     }
                 }
 
