@@ -27,5 +27,26 @@ namespace Syrobex.iSudoku.Tests
                 ResourceHelper.ReadResources();
             }
         }
+
+        [Theory]
+        [InlineData(LanguageName.English, "Difficulty", "Very Hard")]
+        [InlineData(LanguageName.SimplifiedChinese, "难度", "非常困难")]
+        [InlineData(LanguageName.TraditionalChinese, "難度", "非常困難")]
+        public void EachLanguageReadsItsOwnTexts(LanguageName language, string difficulty, string veryHard)
+        {
+            LanguageName saved = Preferences.Language;
+            Preferences.Language = language;
+            try
+            {
+                ResourceHelper.OnLanguageChangeCulture();
+                Assert.Equal(difficulty, ResourceHelper.DifficultyText);
+                Assert.Equal(veryHard, ResourceHelper.VeryHardText);
+            }
+            finally
+            {
+                Preferences.Language = saved;
+                ResourceHelper.OnLanguageChangeCulture();
+            }
+        }
     }
 }
