@@ -258,6 +258,8 @@ namespace Syrobex.iSudoku
 
         private void GetPuzzleFormatAndSize(string str, ref PuzzleFormat format, ref int puzzleSize)
         {
+            // Lines may end in LF or CRLF, whatever the platform wrote.
+            str = str.Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
             // Identify PuzzleFormat
             if (str.IndexOf(Environment.NewLine) == -1)
             {
@@ -282,7 +284,8 @@ namespace Syrobex.iSudoku
                         }
                         else
                         {
-                            lastChanged = true;
+                            // Candidates follow a space; the plain grid puts cells side by side.
+                            lastChanged = (i > 0 && str[i - 1] == ' ');
                         }
                     }
                     else
@@ -377,6 +380,7 @@ namespace Syrobex.iSudoku
         /// </param>
         private FastBitArray[] ReadPuzzleFromString(ref PuzzleState state, string str, ref int startIndex,int puzzleSize)
         {
+            str = str.Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
             PuzzleFormat format = PuzzleFormat.OneLineCellNumber;
             GetPuzzleFormatAndSize(str, ref format, ref puzzleSize);
             if (state != null)
@@ -430,11 +434,11 @@ namespace Syrobex.iSudoku
                     {
                         if ((curLen % state.PuzzleSize == 0) && (curLen != 0))
                         {
-                            if (str[checkIndexLoop] != '\r' && str[checkIndexLoop + 1] != '\n')
+                            if (String.CompareOrdinal(str, checkIndexLoop, Environment.NewLine, 0, Environment.NewLine.Length) != 0)
                             {
                                 throw new System.ArgumentOutOfRangeException("Puzzle contains invalid characters.");
                             }
-                            checkIndexLoop += 2;
+                            checkIndexLoop += Environment.NewLine.Length;
                         }
                         if (str[checkIndexLoop] >= '1' && str[checkIndexLoop] <= '9')
                         {
@@ -756,6 +760,14 @@ namespace Syrobex.iSudoku
                         this.pnlSudoku.PossibleCandidates[_stepInfo.Position] = newStepInfo.Numbers;
                         this.pnlSudoku_PuzzleChanged(numbers, newStepInfo.Position, CandidateChanges.Changed, false);
                     }
+                    else if (newStepInfo.UserAction == 0)
+                    {
+                        // Solve saves its step with no user action: solve again, unasked.
+                        bool msgSolveAll = Preferences.MsgSolveAll;
+                        Preferences.MsgSolveAll = false;
+                        this.miSolvePuzzle_Click(this, EventArgs.Empty);
+                        Preferences.MsgSolveAll = msgSolveAll;
+                    }
                     else
                     {
                         Preferences.HintOptions = oldOptions;
@@ -886,6 +898,10 @@ namespace Syrobex.iSudoku
             this.pnlSudoku.Invalidate();
             AfterPuzzleNewedOrLoaded(true);
             ReadUndoAndRedoInfo(str, index, undoSteps);
+            // The lines above reset the helped flag and hint count, and the replay counts again:
+            // keep the saved ones.
+            _helped = (str[6] != 0);
+            this._hintCounts = (uint)(str[7] + (str[8] << 8));
         }
 
         /// <Summary>

@@ -465,12 +465,8 @@ namespace Syrobex.iSudoku
         {
             try
             {
-                // Disposing the bitmap after SetImage is fine because SetImage places a copy of
-                // the image data on the clipboard.
-                using (Bitmap bitmap = this.GetBitmapForCopyOrSave(false))
-                {
-                    Clipboard.SetImage(bitmap);
-                }
+                // Mono's clipboard keeps the bitmap itself, so it is not disposed here.
+                Clipboard.SetImage(this.GetBitmapForCopyOrSave(false));
             }
             catch (Exception)
             {
