@@ -19,6 +19,7 @@ namespace Syrobex.iSudoku
                 if (!flag) {
                     Preferences.RegistrationStatus = RegistrationStatus.InvalidLicense;
                     this.Close();
+                    return;
                 }
             }
 
@@ -513,6 +514,7 @@ namespace Syrobex.iSudoku
                 if (!flag) {
                     Preferences.RegistrationStatus = RegistrationStatus.InvalidLicense;
                     this.Close();
+                    return;
                 }
             }
             this.HideDialerPad();

@@ -904,6 +904,7 @@ namespace Syrobex.iSudoku
                 {
                     Preferences.RegistrationStatus = RegistrationStatus.InvalidLicense;
                     this.Close();
+                    return;
                 }
             }
             HideDialerPad();

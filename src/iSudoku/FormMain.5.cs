@@ -119,6 +119,7 @@ namespace Syrobex.iSudoku
                 {
                     Preferences.RegistrationStatus = RegistrationStatus.InvalidLicense;
                     Close();
+                    return;
                 }
             }
             HideDialerPad();
@@ -139,6 +140,7 @@ namespace Syrobex.iSudoku
                 {
                     Preferences.RegistrationStatus = RegistrationStatus.InvalidLicense;
                     Close();
+                    return;
                 }
             }
             HideDialerPad();
@@ -163,6 +165,7 @@ namespace Syrobex.iSudoku
                 {
                     Preferences.RegistrationStatus = RegistrationStatus.InvalidLicense;
                     Close();
+                    return;
                 }
             }
             HideDialerPad();

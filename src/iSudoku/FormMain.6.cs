@@ -168,7 +168,8 @@ namespace Syrobex.iSudoku
         }
 
         /// <summary>
-        /// Only UseDialerAnimation is changed here; the stored animation type is kept.
+        /// Only UseDialerAnimation is changed here; the stored animation type is kept, and the
+        /// other items turn the animation back on.
         /// </summary>
         private void miToolsNoAnimation_Click(object sender, EventArgs e)
         {
@@ -182,6 +183,7 @@ namespace Syrobex.iSudoku
             this.UncheckAllAnimationTypes();
             this.fadeEffectToolStripMenuItem.Checked = true;
             Preferences.DialerAnimationType = DialerAnimationType.FadeInFadeOut;
+            Preferences.UseDialerAnimation = true;
         }
 
         private void miToolsAniRadiate_Click(object sender, EventArgs e)
@@ -189,6 +191,7 @@ namespace Syrobex.iSudoku
             this.UncheckAllAnimationTypes();
             this.radiateToolStripMenuItem.Checked = true;
             Preferences.DialerAnimationType = DialerAnimationType.Spoke;
+            Preferences.UseDialerAnimation = true;
         }
 
         private void miToolsAniSpin_Click(object sender, EventArgs e)
@@ -196,6 +199,7 @@ namespace Syrobex.iSudoku
             this.UncheckAllAnimationTypes();
             this.spinToolStripMenuItem.Checked = true;
             Preferences.DialerAnimationType = DialerAnimationType.Spiral;
+            Preferences.UseDialerAnimation = true;
         }
 
         private void miToolsAllowMultiNumberInput_Click(object sender, EventArgs e)
@@ -438,7 +442,7 @@ namespace Syrobex.iSudoku
         private Bitmap GetBitmapForCopyOrSave(bool save)
         {
             Rectangle puzzleRectangle = this.pnlSudoku.PuzzleRectangle;
-            if ((!save && (Preferences.SynchronizeCopyWithFileSettings && Preferences.FileSaveImageWithIndices)) || ((!Preferences.SynchronizeCopyWithFileSettings && Preferences.CopyImageWithIndices) || (save && Preferences.FileSaveImageWithIndices)))
+            if ((!save && (Preferences.SynchronizeCopyWithFileSettings && Preferences.FileSaveImageWithIndices)) || ((!save && !Preferences.SynchronizeCopyWithFileSettings && Preferences.CopyImageWithIndices) || (save && Preferences.FileSaveImageWithIndices)))
             {
                 puzzleRectangle.X -= (int)this.pnlSudoku.CellSize;
                 puzzleRectangle.Y -= (int)this.pnlSudoku.CellSize;

@@ -177,6 +177,7 @@ namespace Syrobex.iSudoku
 					RegistryHelper.SaveSerialNumber(serialNumber.Trim().ToUpper());
 					Preferences.RegistrationStatus = RegistrationStatus.Registered;
 					MessageBox.Show(ResourceHelper.ThanksForRegistrationContentText, ResourceHelper.ThanksForRegistrationTitleText,MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+					this.DialogResult = DialogResult.OK;
 					this.Close();
 				}
 				else

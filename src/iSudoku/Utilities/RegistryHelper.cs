@@ -49,7 +49,7 @@ namespace Syrobex.iSudoku.Utilities
                         if (value != null)
                         {
                             PuzzleDifficulty diff = (PuzzleDifficulty)int.Parse(value);
-                            if (diff < PuzzleDifficulty.Easy ||
+                            if (diff < PuzzleDifficulty.VeryEasy ||
                                 diff > PuzzleDifficulty.VeryHard)
                             {
                                 Preferences.PuzzleDifficulty = PuzzleDifficulty.Medium;
@@ -159,7 +159,7 @@ namespace Syrobex.iSudoku.Utilities
                             if (value != null)
                             {
                                 diff = (PuzzleDifficulty)int.Parse(value);
-                                if (diff < PuzzleDifficulty.Easy ||
+                                if (diff < PuzzleDifficulty.VeryEasy ||
                                     diff > PuzzleDifficulty.VeryHard)
                                 {
                                     Preferences.PuzzleDifficulty = PuzzleDifficulty.Medium;
