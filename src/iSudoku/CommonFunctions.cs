@@ -36,7 +36,11 @@ namespace Syrobex.iSudoku
         {
             try
             {
-                Process.Start(url);
+                // Mono's shell execute runs no program for an address: xdg-open opens it there.
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    Process.Start("xdg-open", url);
+                else
+                    Process.Start(url);
             }
             catch (Exception)
             {

@@ -194,7 +194,7 @@ namespace Syrobex.iSudoku
 
 		private void linkLabel_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
-			Process.Start(e.Link.LinkData as string);
+			CommonFunctions.OpenPage(e.Link.LinkData as string, true);
 		}
 	}
 }
