@@ -920,6 +920,7 @@ namespace Syrobex.iSudoku
                 {
                     Preferences.RegistrationStatus = RegistrationStatus.InvalidLicense;
                     this.Close();
+                    return;
                 }
             }
             HideDialerPad();

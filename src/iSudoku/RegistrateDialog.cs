@@ -177,6 +177,7 @@ namespace Syrobex.iSudoku
 					RegistryHelper.SaveSerialNumber(serialNumber.Trim().ToUpper());
 					Preferences.RegistrationStatus = RegistrationStatus.Registered;
 					MessageBox.Show(ResourceHelper.ThanksForRegistrationContentText, ResourceHelper.ThanksForRegistrationTitleText,MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+					this.DialogResult = DialogResult.OK;
 					this.Close();
 				}
 				else
@@ -193,7 +194,7 @@ namespace Syrobex.iSudoku
 
 		private void linkLabel_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
-			Process.Start(e.Link.LinkData as string);
+			CommonFunctions.OpenPage(e.Link.LinkData as string, true);
 		}
 	}
 }
