@@ -593,7 +593,8 @@ namespace Syrobex.iSudoku {
             if (_undoStack != null) {
                 _undoStack.Clear();
             } else {
-                _undoStack = new PuzzleStateStack(Preferences.MaxUndoSteps);
+                // Unlimited: an .isd file rebuilds the board by replaying every step from the start.
+                _undoStack = new PuzzleStateStack(0);
             }
             _stepInfo.CandidatesAction = (byte)(Preferences.AutoUpdateCandidates ? 1 : 4);
             CurrentPuzzleState state = new CurrentPuzzleState(pnlSudoku.CurrentPuzzle, pnlSudoku.PossibleCandidates, pnlHint.StatusText, null, _stepInfo);

@@ -66,6 +66,15 @@ namespace Syrobex.iSudoku.Tests
             Call(form, "pnlSudoku_PuzzleChanged", new[] { value }, (uint)pos, CandidateChanges.AddOne, false);
         }
 
+        /// <summary>A candidate switched on or off as the board reports it.</summary>
+        static void Pencil(FormMain form, int pos, int value)
+        {
+            Preferences.InputMode = InputMode.PencilMode;
+            bool on = !Board(form).PossibleCandidates[pos][value - 1];
+            Board(form).PossibleCandidates[pos][value - 1] = on;
+            Call(form, "pnlSudoku_PuzzleChanged", new[] { value }, (uint)pos, on ? CandidateChanges.AddOne : CandidateChanges.RemoveOne, false);
+        }
+
         static byte[] SaveIsd(FormMain form)
         {
             MemoryStream stream = new MemoryStream();
@@ -104,9 +113,9 @@ namespace Syrobex.iSudoku.Tests
                 Call(form, "hintButton_Click", form, EventArgs.Empty);
                 Call(form, "undoButton_Click", form, EventArgs.Empty);
                 Enter(form, 3, 6);
-                Preferences.InputMode = InputMode.PencilMode;
-                Board(form).PossibleCandidates[5][7] = true;
-                Call(form, "pnlSudoku_PuzzleChanged", new[] { 8 }, 5u, CandidateChanges.AddOne, false);
+                // More steps than Preferences.MaxUndoSteps: the first ones must stay in the file.
+                for (int i = 0; i < 101; i++)
+                    Pencil(form, 5, 8);
                 Call(form, "hintButton_Click", form, EventArgs.Empty);
                 Call(form, "undoButton_Click", form, EventArgs.Empty);
                 Call(form, "undoButton_Click", form, EventArgs.Empty);
