@@ -1,7 +1,7 @@
 /*
  * Shows a wait message while a background worker makes a new puzzle of the preferred size and
- * difficulty. The dialog closes itself with OK and State set once the puzzle is ready; Cancel asks
- * the worker to stop and closes the dialog at once with Cancel.
+ * difficulty. The dialog closes itself with OK and State set once the puzzle is ready; Cancel or
+ * the close box asks the worker to stop and closes the dialog at once with Cancel.
  */
 using System;
 using System.ComponentModel;
@@ -58,7 +58,6 @@ namespace Syrobex.iSudoku
 			this.btnCancel.Size = new System.Drawing.Size(75, 25);
 			this.btnCancel.TabIndex = 1;
 			this.btnCancel.UseVisualStyleBackColor = true;
-			this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
 			// 
 			// bgWorker
 			// 
@@ -72,14 +71,16 @@ namespace Syrobex.iSudoku
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.CancelButton = this.btnCancel;
 			this.ClientSize = new System.Drawing.Size(260, 96);
-			this.ControlBox = false;
 			this.Controls.Add(this.lblGenerating);
 			this.Controls.Add(this.btnCancel);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+			this.MaximizeBox = false;
+			this.MinimizeBox = false;
 			this.Name = "AsyncGeneratorDialog";
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Load += new System.EventHandler(this.AsyncGeneratorDialog_Load);
+			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.AsyncGeneratorDialog_FormClosing);
 			this.ResumeLayout(false);
 
 		}
@@ -106,7 +107,8 @@ namespace Syrobex.iSudoku
 			}
 		}
 
-		private void btnCancel_Click(object sender, EventArgs e)
+		// Cancel and the close box both stop the worker; after it has finished this does nothing.
+		private void AsyncGeneratorDialog_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			this.bgWorker.CancelAsync();
 		}

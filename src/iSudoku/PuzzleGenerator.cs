@@ -16,11 +16,11 @@ namespace Syrobex.iSudoku
     internal static class PuzzleGenerator
     {
         /// <summary>
-        /// The hardest technique level of each difficulty, VeryEasy to VeryHard: singles; pairs,
-        /// triplets and box-line interactions; quads and hidden subsets; wings and fish; brute
+        /// The hardest technique level of each difficulty, VeryEasy to VeryHard: singles; naked
+        /// pairs; box-line interactions, triplets, quads and hidden pairs; fish and wings; brute
         /// force.
         /// </summary>
-        private static readonly uint[] _bandTops = { 2, 5, 9, 14, uint.MaxValue };
+        private static readonly uint[] _bandTops = { 2, 4, 9, 14, uint.MaxValue };
 
         /// <summary>
         /// A puzzle of the given size and difficulty, givens only, or null once the worker is
