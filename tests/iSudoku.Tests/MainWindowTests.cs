@@ -4,6 +4,7 @@ namespace Syrobex.iSudoku.Tests
     using System.IO;
     using System.Linq;
     using System.Reflection;
+    using System.Drawing;
     using System.Windows.Forms;
     using Microsoft.Win32;
     using Syrobex.iSudoku.Utilities;
@@ -52,6 +53,17 @@ namespace Syrobex.iSudoku.Tests
             Preferences.MsgExit = Preferences.MsgSolveAll = Preferences.MsgClearAllCandidates = false;
             FormMain form = new FormMain();
             form.Show();
+            // A window no test answers is closed after seconds: the test fails instead of hanging.
+            Form seen = null;
+            Timer watchdog = new Timer { Interval = 5000 };
+            watchdog.Tick += (s, e) =>
+            {
+                Form open = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Visible && f.Modal);
+                if (open != null && open == seen)
+                    open.Close();
+                seen = open;
+            };
+            watchdog.Start();
             return form;
         }
 
@@ -69,17 +81,18 @@ namespace Syrobex.iSudoku.Tests
         }
 
         /// <summary>
-        /// Answers the first window of type T (a MessageBox when T is Form) shown from now on;
-        /// returns a function that tells whether it was shown.
+        /// Answers the first window of type T shown from now on (of the named type: MessageBoxForm
+        /// is a MessageBox, DialogForm a file dialog); returns a function that tells whether it was
+        /// shown.
         /// </summary>
-        static Func<bool> Answer<T>(Action<T> answer) where T : Form
+        static Func<bool> Answer<T>(Action<T> answer, string typeName = null) where T : Form
         {
             bool shown = false;
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible &&
-                    (typeof(T) != typeof(Form) || f.GetType().Name == "MessageBoxForm"));
+                    (typeName == null || f.GetType().Name == typeName));
                 if (form != null)
                 {
                     timer.Dispose();
@@ -89,6 +102,29 @@ namespace Syrobex.iSudoku.Tests
             };
             timer.Start();
             return () => shown;
+        }
+
+        static Func<bool> AnswerMessage(DialogResult result)
+        {
+            return Answer<Form>(f => f.DialogResult = result, "MessageBoxForm");
+        }
+
+        /// <summary>Answers the next file dialog with the file name given.</summary>
+        static Func<bool> AnswerFile(string path)
+        {
+            return Answer<Form>(f =>
+            {
+                Control[] all = Descendants(f).ToArray();
+                all.OfType<ComboBox>().First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = path;
+                all.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+            }, "DialogForm");
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
+        {
+            foreach (Control child in control.Controls)
+                foreach (Control c in new[] { child }.Concat(Descendants(child)))
+                    yield return c;
         }
 
         /// <summary>A machine where the program never ran: no first-use date, no key.</summary>
@@ -161,7 +197,7 @@ namespace Syrobex.iSudoku.Tests
             FormMain form = Start();
             Click(form, "veryEasyToolStripMenuItem");
             Preferences.MsgExit = true;
-            Func<bool> asked = Answer<Form>(f => f.DialogResult = DialogResult.Yes);
+            Func<bool> asked = AnswerMessage(DialogResult.Yes);
             Click(form, "exitToolStripMenuItem");
             Assert.True(asked());
             Assert.True(form.IsDisposed);
@@ -246,7 +282,7 @@ namespace Syrobex.iSudoku.Tests
                 Func<bool> shown = Answer<RegistrateDialog>(d =>
                 {
                     Field<TextBox>(d, "txtboxRegistrationCode").Text = "ABCDE-FGHIJ-KLMNO-P";
-                    refused = Answer<Form>(f => f.DialogResult = DialogResult.OK);
+                    refused = AnswerMessage(DialogResult.OK);
                     Click(d, "btnRegistrate");
                     Click(d, "btnOK");
                 });
@@ -296,6 +332,281 @@ namespace Syrobex.iSudoku.Tests
                 Click(form, "btnPen");
                 Assert.Equal(InputMode.PenMode, Preferences.InputMode);
             }
+        }
+    
+        // An easy puzzle that singles solve, and its solution.
+        const string Easy = "..3.2.6..9..3.5..1..18.64....81.29..7.......8..67.82....26.95..8..2.3..9..5.1.3..";
+        const string Solved = "483921657967345821251876493548132976729564138136798245372689514814253769695417382";
+
+        static Controls.SudokuPanel Board(FormMain form)
+        {
+            return Field<Controls.SudokuPanel>(form, "pnlSudoku");
+        }
+
+        /// <summary>The main window with a puzzle pasted in: the paste job.</summary>
+        static FormMain StartWith(string puzzle)
+        {
+            FormMain form = Start();
+            Paste(form, puzzle);
+            return form;
+        }
+
+        static void Paste(FormMain form, string puzzle)
+        {
+            Clipboard.SetText(puzzle);
+            Call(form, "miTools_DropDownOpening", form, EventArgs.Empty);
+            Click(form, "pasteToolStripMenuItem");
+        }
+
+        /// <summary>Moves the mouse over a cell of the board and presses the button.</summary>
+        static void ClickCell(FormMain form, int pos, MouseButtons button = MouseButtons.Left)
+        {
+            Controls.SudokuPanel board = Board(form);
+            int size = (int)board.CellSize;
+            int x = board.PuzzleRectangle.X + pos % 9 * size + size / 2, y = board.PuzzleRectangle.Y + pos / 9 * size + size / 2;
+            Call(board, "OnMouseMove", board, new MouseEventArgs(MouseButtons.None, 0, x, y, 0));
+            Call(board, "OnMouseDown", board, new MouseEventArgs(button, 1, x, y, 0));
+        }
+
+        /// <summary>Direct input: no dialer pad, the left button and the keys enter numbers.</summary>
+        static FormMain StartDirect()
+        {
+            Preferences.DialerType = DialerType.None;
+            Preferences.RightButtonForPencil = false;
+            Preferences.AllowKeyboardInput = true;
+            Preferences.InputMode = InputMode.PenMode;
+            Preferences.Mode = SolvingMode.DirectMode;
+            Preferences.AutoUpdateCandidates = false;
+            return StartWith(Easy);
+        }
+
+        static string Current(FormMain form)
+        {
+            return Board(form).CurrentPuzzle.ToString();
+        }
+
+        static int Undos(FormMain form)
+        {
+            return Field<Collections.PuzzleStateStack>(form, "_undoStack").Count;
+        }
+
+        [Fact]
+        public void PasteOpensThePuzzleAndCopyGivesItBack()
+        {
+            using (FormMain form = StartWith(Easy))
+            {
+                Assert.Equal(Easy, Current(form));
+                Assert.True(Field<ToolStripMenuItem>(form, "saveToolStripMenuItem").Enabled);
+                Clipboard.SetText("no puzzle");
+                Click(form, "copyToolStripMenuItem");
+                Paste(form, Clipboard.GetText());
+                Assert.Equal(Easy, Current(form));
+            }
+        }
+
+        [Fact]
+        public void CopyAsImageAndSaveImageDrawTheBoard()
+        {
+            using (FormMain form = StartWith(Easy))
+            {
+                Clipboard.Clear();
+                Click(form, "copyAsImageToolStripMenuItem");
+                Assert.True(Clipboard.ContainsImage());
+                string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".bmp");
+                Func<bool> asked = AnswerFile(file);
+                Click(form, "savePuzzleAsImageToolStripMenuItem");
+                Assert.True(asked());
+                Assert.Equal("BM", new string(File.ReadAllText(file).Take(2).ToArray()));
+            }
+        }
+
+        [Fact]
+        public void NumberButtonsMouseAndKeysEnterNumbers()
+        {
+            using (FormMain form = StartDirect())
+            {
+                Click(form, "btn4");
+                Assert.Equal(4, Board(form).CurrentNumber);
+                ClickCell(form, 0);
+                Assert.Equal(4, Board(form).CurrentPuzzle[0].Value);
+                Call(Board(form), "OnMouseMove", Board(form), new MouseEventArgs(MouseButtons.None, 0,
+                    Board(form).PuzzleRectangle.X + (int)Board(form).CellSize * 3 / 2, Board(form).PuzzleRectangle.Y + 1, 0));
+                Call(form, "OnKeyDown", new KeyEventArgs(Keys.D8));
+                Assert.Equal(8, Board(form).CurrentPuzzle[1].Value);
+                Assert.True(Field<Controls.TextStatefulButton>(form, "btn8").Checked);
+                Assert.Equal(3, Undos(form));
+            }
+        }
+
+        [Fact]
+        public void PencilEntersCandidatesAndUndoRedoStepThroughTheEntries()
+        {
+            using (FormMain form = StartDirect())
+            {
+                Click(form, "btn4");
+                ClickCell(form, 0);
+                Click(form, "btnPencil");
+                ClickCell(form, 1);
+                Assert.True(Board(form).PossibleCandidates[1][3]);
+                Assert.False(Board(form).CurrentPuzzle[1].HasValue);
+                Click(form, "undoButton");
+                Click(form, "undoButton");
+                Assert.Equal(Easy, Current(form));
+                Assert.False(Board(form).PossibleCandidates[1][3]);
+                Click(form, "redoButton");
+                Assert.Equal(4, Board(form).CurrentPuzzle[0].Value);
+                Assert.True(Field<Controls.TextStatefulButton>(form, "redoButton").Enabled);
+            }
+        }
+
+        [Fact]
+        public void RestartGoesBackToTheGivens()
+        {
+            using (FormMain form = StartDirect())
+            {
+                Click(form, "btn4");
+                ClickCell(form, 0);
+                Click(form, "restartPuzzleToolStripMenuItem");
+                Assert.Equal(Easy, Current(form));
+                Assert.Equal(1, Undos(form));
+            }
+        }
+
+        [Fact]
+        public void SolveFillsTheBoard()
+        {
+            using (FormMain form = StartWith(Easy))
+            {
+                Click(form, "solvePuzzleStripMenuItem");
+                Assert.Equal(Solved, Current(form));
+                Assert.True(Board(form).Lock);
+                Assert.False(Field<Controls.TextStatefulButton>(form, "hintButton").Enabled);
+            }
+        }
+
+        [Fact]
+        public void HintEntersOneNumberOfTheSolution()
+        {
+            using (FormMain form = StartDirect())
+            {
+                Preferences.HintOptions = HintOptions.Option4_1S;
+                Click(form, "hintButton");
+                string board = Current(form);
+                Assert.Equal(33, Board(form).CurrentPuzzle.FilledCells);
+                Assert.True(board.Zip(Solved, (a, b) => a == '.' || a == b).All(same => same));
+                Assert.Equal(2, Undos(form));
+            }
+        }
+
+        [Fact]
+        public void CandidatesModeAndClearAllCandidates()
+        {
+            using (FormMain form = StartDirect())
+            {
+                Preferences.CandidatesMethodShow = Preferences.DirectMethodClear = true;
+                Click(form, "configButton");
+                Assert.Equal(SolvingMode.CandidatesMode, Preferences.Mode);
+                Assert.True(Preferences.AutoUpdateCandidates);
+                Assert.Equal(new[] { 4, 5 }, Board(form).PossibleCandidates[0].GetSetBits());
+                Call(form, "miTools_DropDownOpening", form, EventArgs.Empty);
+                Click(form, "clearAllCandidatesToolStripMenuItem");
+                Assert.False(Preferences.AutoUpdateCandidates);
+                Assert.Equal(0, Board(form).PossibleCandidates[0].CountSet);
+                Click(form, "candidateButton");
+                Assert.True(Preferences.AutoUpdateCandidates);
+                Assert.Equal(2, Board(form).PossibleCandidates[0].CountSet);
+                Click(form, "configButton");
+                Assert.Equal(SolvingMode.DirectMode, Preferences.Mode);
+                Assert.Equal(0, Board(form).PossibleCandidates[0].CountSet);
+            }
+        }
+
+        [Fact]
+        public void SaveAndOpenGiveBackTheGame()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".isd");
+            using (FormMain form = StartDirect())
+            {
+                Click(form, "btn4");
+                ClickCell(form, 0);
+                Func<bool> saved = AnswerFile(file);
+                Click(form, "saveToolStripMenuItem");
+                Assert.True(saved());
+            }
+            using (FormMain form = Start())
+            {
+                Func<bool> opened = AnswerFile(file);
+                Click(form, "openToolStripMenuItem");
+                Assert.True(opened());
+                Assert.Equal("4" + Easy.Substring(1), Current(form));
+                Assert.Equal(Easy, Field<PuzzleState>(form, "_puzzleState").ToString());
+            }
+        }
+
+        [Fact]
+        public void PropertiesShowThePuzzle()
+        {
+            using (FormMain form = StartWith(Easy))
+            {
+                Func<bool> shown = Answer<PuzzleInfo>(d => d.Close());
+                Click(form, "propertiesToolStripMenuItem");
+                Assert.True(shown());
+            }
+        }
+
+        [Fact]
+        public void NewPuzzleHasTheChosenDifficulty()
+        {
+            using (FormMain form = Start())
+            {
+                Click(form, "easyToolStripMenuItem");
+                Click(form, "newToolStripMenuItem");
+                PuzzleState puzzle = Field<PuzzleState>(form, "_puzzleState");
+                Assert.Equal(PuzzleDifficulty.Easy, puzzle.Difficulty);
+                Assert.Equal(puzzle.ToString(), Current(form));
+            }
+        }
+
+        [Fact]
+        public void DesignModeOkOpensTheDesign()
+        {
+            Preferences.DialerType = DialerType.None;
+            using (FormMain form = Start())
+            {
+                Click(form, "designPuzzleToolStripMenuItem");
+                Controls.SudokuPanel board = Board(form);
+                int size = (int)board.CellSize;
+                for (int pos = 0; pos < 81; pos++)
+                {
+                    if (Easy[pos] == '.')
+                        continue;
+                    Rectangle cell = new Rectangle(board.PuzzleRectangle.X + pos % 9 * size, board.PuzzleRectangle.Y + pos / 9 * size, size, size);
+                    Rectangle digit = Paint.PaintHelper.GetPencilPositionInRectangle(cell, Easy[pos] - '0');
+                    Point at = new Point(digit.X + digit.Width / 2, digit.Y + digit.Height / 2);
+                    Call(board, "OnMouseMove", board, new MouseEventArgs(MouseButtons.None, 0, at.X, at.Y, 0));
+                    Call(board, "OnMouseDown", board, new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
+                }
+                Func<bool> saveAsked = AnswerMessage(DialogResult.No);
+                Click(form, "btnOK");
+                Assert.True(saveAsked());
+                Assert.Equal(CreateMode.NormalMode, Preferences.CreateMode);
+                Assert.Equal(Easy, Current(form));
+            }
+        }
+
+        [Fact]
+        public void ExitAsksToSaveAChangedGame()
+        {
+            FormMain form = StartDirect();
+            Click(form, "btn4");
+            ClickCell(form, 0);
+            Func<bool> asked = AnswerMessage(DialogResult.Cancel);
+            Click(form, "exitToolStripMenuItem");
+            Assert.True(asked());
+            Assert.False(form.IsDisposed);
+            AnswerMessage(DialogResult.No);
+            Click(form, "exitToolStripMenuItem");
+            Assert.True(form.IsDisposed);
         }
     }
 }
