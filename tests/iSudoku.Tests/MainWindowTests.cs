@@ -30,7 +30,8 @@ namespace Syrobex.iSudoku.Tests
 
         static object Call(object o, string name, params object[] args)
         {
-            try { return o.GetType().GetMethod(name, Any).Invoke(o, args); }
+            MethodInfo method = o.GetType().GetMethods(Any).First(m => m.Name == name && m.GetParameters().Length == args.Length);
+            try { return method.Invoke(o, args); }
             catch (TargetInvocationException e) { throw e.InnerException; }
         }
 
@@ -177,6 +178,19 @@ namespace Syrobex.iSudoku.Tests
             NewUser();
         }
     
+        [Fact]
+        public void TrialEndingWhileOpenClosesTheWindowAtTheNextCheckedJob()
+        {
+            FormMain form = Start();
+            RegistryHelper.WriteFirstUseDateTime(true);
+            typeof(FormMain).GetField("_licenseChecked", Any).SetValue(form, false);
+            Func<bool> generating = Answer<AsyncGeneratorDialog>(d => d.Close());
+            Click(form, "newToolStripMenuItem");
+            Assert.True(form.IsDisposed);
+            Assert.Equal(RegistrationStatus.InvalidLicense, Preferences.RegistrationStatus);
+            Assert.False(generating());
+        }
+
         [Fact]
         public void DifficultyMenuSetsTheDifficulty()
         {
@@ -364,8 +378,8 @@ namespace Syrobex.iSudoku.Tests
             Controls.SudokuPanel board = Board(form);
             int size = (int)board.CellSize;
             int x = board.PuzzleRectangle.X + pos % 9 * size + size / 2, y = board.PuzzleRectangle.Y + pos / 9 * size + size / 2;
-            Call(board, "OnMouseMove", board, new MouseEventArgs(MouseButtons.None, 0, x, y, 0));
-            Call(board, "OnMouseDown", board, new MouseEventArgs(button, 1, x, y, 0));
+            Call(board, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, x, y, 0));
+            Call(board, "OnMouseDown", new MouseEventArgs(button, 1, x, y, 0));
         }
 
         /// <summary>Direct input: no dialer pad, the left button and the keys enter numbers.</summary>
@@ -397,6 +411,8 @@ namespace Syrobex.iSudoku.Tests
             {
                 Assert.Equal(Easy, Current(form));
                 Assert.True(Field<ToolStripMenuItem>(form, "saveToolStripMenuItem").Enabled);
+                Preferences.SynchronizeCopyWithFileSettings = false;
+                Preferences.CopyFormat = PuzzleFormat.WithoutCandidates;
                 Clipboard.SetText("no puzzle");
                 Click(form, "copyToolStripMenuItem");
                 Paste(form, Clipboard.GetText());
@@ -429,7 +445,7 @@ namespace Syrobex.iSudoku.Tests
                 Assert.Equal(4, Board(form).CurrentNumber);
                 ClickCell(form, 0);
                 Assert.Equal(4, Board(form).CurrentPuzzle[0].Value);
-                Call(Board(form), "OnMouseMove", Board(form), new MouseEventArgs(MouseButtons.None, 0,
+                Call(Board(form), "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0,
                     Board(form).PuzzleRectangle.X + (int)Board(form).CellSize * 3 / 2, Board(form).PuzzleRectangle.Y + 1, 0));
                 Call(form, "OnKeyDown", new KeyEventArgs(Keys.D8));
                 Assert.Equal(8, Board(form).CurrentPuzzle[1].Value);
@@ -466,7 +482,9 @@ namespace Syrobex.iSudoku.Tests
             {
                 Click(form, "btn4");
                 ClickCell(form, 0);
+                Func<bool> asked = AnswerMessage(DialogResult.No);
                 Click(form, "restartPuzzleToolStripMenuItem");
+                Assert.True(asked());
                 Assert.Equal(Easy, Current(form));
                 Assert.Equal(1, Undos(form));
             }
@@ -583,8 +601,8 @@ namespace Syrobex.iSudoku.Tests
                     Rectangle cell = new Rectangle(board.PuzzleRectangle.X + pos % 9 * size, board.PuzzleRectangle.Y + pos / 9 * size, size, size);
                     Rectangle digit = Paint.PaintHelper.GetPencilPositionInRectangle(cell, Easy[pos] - '0');
                     Point at = new Point(digit.X + digit.Width / 2, digit.Y + digit.Height / 2);
-                    Call(board, "OnMouseMove", board, new MouseEventArgs(MouseButtons.None, 0, at.X, at.Y, 0));
-                    Call(board, "OnMouseDown", board, new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
+                    Call(board, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, at.X, at.Y, 0));
+                    Call(board, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
                 }
                 Func<bool> saveAsked = AnswerMessage(DialogResult.No);
                 Click(form, "btnOK");
