@@ -105,9 +105,19 @@ namespace Syrobex.iSudoku.Tests
             return () => shown;
         }
 
-        static Func<bool> AnswerMessage(DialogResult result)
+        /// <summary>Answers the next MessageBoxes in turn; returns how many were answered.</summary>
+        static Func<int> AnswerMessages(params DialogResult[] results)
         {
-            return Answer<Form>(f => f.DialogResult = result, "MessageBoxForm");
+            int answered = 0;
+            Action next = null;
+            next = () => Answer<Form>(f =>
+            {
+                f.DialogResult = results[answered++];
+                if (answered < results.Length)
+                    next();
+            }, "MessageBoxForm");
+            next();
+            return () => answered;
         }
 
         /// <summary>Answers the next file dialog with the file name given.</summary>
@@ -206,37 +216,6 @@ namespace Syrobex.iSudoku.Tests
         }
 
         [Fact]
-        public void ExitWritesThePreferencesTheNextStartReads()
-        {
-            FormMain form = Start();
-            Click(form, "veryEasyToolStripMenuItem");
-            Preferences.MsgExit = true;
-            Func<bool> asked = AnswerMessage(DialogResult.Yes);
-            Click(form, "exitToolStripMenuItem");
-            Assert.True(asked());
-            Assert.True(form.IsDisposed);
-            Preferences.PuzzleDifficulty = PuzzleDifficulty.Hard;
-            RegistryHelper.ReadPreferences();
-            Assert.Equal(PuzzleDifficulty.VeryEasy, Preferences.PuzzleDifficulty);
-            Assert.True(Preferences.MsgExit);
-        }
-
-        [Fact]
-        public void DesignModeCancelGoesBackToAnEmptyBoard()
-        {
-            using (FormMain form = Start())
-            {
-                Click(form, "designPuzzleToolStripMenuItem");
-                Assert.Equal(CreateMode.DesignMode, Preferences.CreateMode);
-                Assert.False(Field<MenuStrip>(form, "menuStrip1").Enabled);
-                Click(form, "btnCancel");
-                Assert.Equal(CreateMode.NormalMode, Preferences.CreateMode);
-                Assert.True(Field<MenuStrip>(form, "menuStrip1").Enabled);
-                Assert.Null(Field<PuzzleState>(form, "_puzzleState"));
-            }
-        }
-
-        [Fact]
         public void ToolsItemsSetTheirPreferences()
         {
             using (FormMain form = Start())
@@ -292,16 +271,17 @@ namespace Syrobex.iSudoku.Tests
         {
             using (FormMain form = Start())
             {
-                Func<bool> refused = null;
+                Func<int> refused = null;
                 Func<bool> shown = Answer<RegistrateDialog>(d =>
                 {
                     Field<TextBox>(d, "txtboxRegistrationCode").Text = "ABCDE-FGHIJ-KLMNO-P";
-                    refused = AnswerMessage(DialogResult.OK);
+                    refused = AnswerMessages(DialogResult.OK);
                     Click(d, "btnRegistrate");
                     Click(d, "btnOK");
                 });
                 Click(form, "enterRegistrationCodeToolStripMenuItem");
-                Assert.True(shown() && refused());
+                Assert.True(shown());
+                Assert.Equal(1, refused());
                 Assert.Equal(RegistrationStatus.Trial, Preferences.RegistrationStatus);
                 Assert.Equal("", RegistryHelper.ReadSerialNumber());
             }
@@ -482,9 +462,9 @@ namespace Syrobex.iSudoku.Tests
             {
                 Click(form, "btn4");
                 ClickCell(form, 0);
-                Func<bool> asked = AnswerMessage(DialogResult.No);
+                Func<int> asked = AnswerMessages(DialogResult.No);
                 Click(form, "restartPuzzleToolStripMenuItem");
-                Assert.True(asked());
+                Assert.Equal(1, asked());
                 Assert.Equal(Easy, Current(form));
                 Assert.Equal(1, Undos(form));
             }
@@ -586,11 +566,18 @@ namespace Syrobex.iSudoku.Tests
         }
 
         [Fact]
-        public void DesignModeOkOpensTheDesign()
+        public void DesignModeCancelDropsTheDesignAndOkOpensIt()
         {
             Preferences.DialerType = DialerType.None;
             using (FormMain form = Start())
             {
+                Click(form, "designPuzzleToolStripMenuItem");
+                Assert.Equal(CreateMode.DesignMode, Preferences.CreateMode);
+                Assert.False(Field<MenuStrip>(form, "menuStrip1").Enabled);
+                Click(form, "btnCancel");
+                Assert.Equal(CreateMode.NormalMode, Preferences.CreateMode);
+                Assert.True(Field<MenuStrip>(form, "menuStrip1").Enabled);
+                Assert.Null(Field<PuzzleState>(form, "_puzzleState"));
                 Click(form, "designPuzzleToolStripMenuItem");
                 Controls.SudokuPanel board = Board(form);
                 int size = (int)board.CellSize;
@@ -604,27 +591,35 @@ namespace Syrobex.iSudoku.Tests
                     Call(board, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, at.X, at.Y, 0));
                     Call(board, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
                 }
-                Func<bool> saveAsked = AnswerMessage(DialogResult.No);
+                Func<int> saveAsked = AnswerMessages(DialogResult.No);
                 Click(form, "btnOK");
-                Assert.True(saveAsked());
+                Assert.Equal(1, saveAsked());
                 Assert.Equal(CreateMode.NormalMode, Preferences.CreateMode);
                 Assert.Equal(Easy, Current(form));
             }
         }
 
         [Fact]
-        public void ExitAsksToSaveAChangedGame()
+        public void ExitAsksToSaveAChangedGameAndWritesThePreferencesTheNextStartReads()
         {
             FormMain form = StartDirect();
+            Click(form, "veryEasyToolStripMenuItem");
             Click(form, "btn4");
             ClickCell(form, 0);
-            Func<bool> asked = AnswerMessage(DialogResult.Cancel);
+            Preferences.MsgExit = true;
+            Func<int> answered = AnswerMessages(DialogResult.Yes, DialogResult.Cancel);
             Click(form, "exitToolStripMenuItem");
-            Assert.True(asked());
+            Assert.Equal(2, answered());
             Assert.False(form.IsDisposed);
-            AnswerMessage(DialogResult.No);
+            answered = AnswerMessages(DialogResult.Yes, DialogResult.No);
             Click(form, "exitToolStripMenuItem");
+            Assert.Equal(2, answered());
             Assert.True(form.IsDisposed);
+            Preferences.PuzzleDifficulty = PuzzleDifficulty.Hard;
+            Preferences.MsgExit = false;
+            RegistryHelper.ReadPreferences();
+            Assert.Equal(PuzzleDifficulty.VeryEasy, Preferences.PuzzleDifficulty);
+            Assert.True(Preferences.MsgExit);
         }
     }
 }
