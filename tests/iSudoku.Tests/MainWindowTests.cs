@@ -218,13 +218,15 @@ namespace Syrobex.iSudoku.Tests
         [Fact]
         public void ToolsItemsSetTheirPreferences()
         {
-            using (FormMain form = Start())
+            Preferences.RightButtonForPencil = Preferences.AllowKeyboardInput = Preferences.AllowMultiInputDialer = true;
+            Preferences.ValueFilter = Preferences.CandidatesFilter = Preferences.AutoUpdateCandidates = false;
+            Preferences.DialerType = DialerType.Round;
+            using (FormMain form = StartWith(Easy))
             {
-                Preferences.RightButtonForPencil = Preferences.AllowKeyboardInput = Preferences.AllowMultiInputDialer = true;
-                Preferences.DialerType = DialerType.Round;
                 foreach (string item in new[] { "useRButtonToInputCandidatesToolStripMenuItem", "doNotUseDialerPadToolStripMenuItem",
-                    "allowKeyboardInputToolStripMenuItem",
-                    "doNotUseDialerPadToolStripMenuItem", "allowMultiNumberInputToolStripMenuItem", "noAnimationToolStripMenuItem" })
+                    "allowKeyboardInputToolStripMenuItem", "doNotUseDialerPadToolStripMenuItem", "allowMultiNumberInputToolStripMenuItem",
+                    "noAnimationToolStripMenuItem", "highlightAllValuesToolStripMenuItem", "highlightAllCandidatesToolStripMenuItem",
+                    "autoupdateCandidatesToolStripMenuItem1" })
                 {
                     Call(form, "miTools_DropDownOpening", form, EventArgs.Empty);
                     Click(form, item);
@@ -233,6 +235,9 @@ namespace Syrobex.iSudoku.Tests
                 Assert.False(Preferences.AllowKeyboardInput);
                 Assert.False(Preferences.AllowMultiInputDialer);
                 Assert.False(Preferences.UseDialerAnimation);
+                Assert.True(Preferences.ValueFilter && Preferences.CandidatesFilter);
+                Assert.True(Preferences.AutoUpdateCandidates);
+                Assert.Equal(new[] { 4, 5 }, Board(form).PossibleCandidates[0].GetSetBits());
                 Click(form, "radiateToolStripMenuItem");
                 Assert.Equal(DialerAnimationType.Spoke, Preferences.DialerAnimationType);
                 Assert.True(Preferences.UseDialerAnimation);
