@@ -65,6 +65,7 @@ namespace Syrobex.iSudoku.Tests
                 seen = open;
             };
             watchdog.Start();
+            form.Disposed += (s, e) => watchdog.Dispose();
             return form;
         }
 
@@ -82,21 +83,23 @@ namespace Syrobex.iSudoku.Tests
         }
 
         /// <summary>
-        /// Answers the first window of type T shown from now on (of the named type: MessageBoxForm
-        /// is a MessageBox, DialogForm a file dialog); returns a function that tells whether it was
-        /// shown.
+        /// Answers the first window of type T shown in the next ten seconds (of the named type:
+        /// MessageBoxForm is a MessageBox, DialogForm a file dialog); returns a function that tells
+        /// whether it was shown.
         /// </summary>
         static Func<bool> Answer<T>(Action<T> answer, string typeName = null) where T : Form
         {
             bool shown = false;
+            int ticks = 0;
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible &&
                     (typeName == null || f.GetType().Name == typeName));
+                if (form != null || ++ticks == 200)
+                    timer.Dispose();
                 if (form != null)
                 {
-                    timer.Dispose();
                     shown = true;
                     answer(form);
                 }
