@@ -197,11 +197,10 @@ namespace Syrobex.iSudoku.Tests
             FormMain form = Start();
             RegistryHelper.WriteFirstUseDateTime(true);
             typeof(FormMain).GetField("_licenseChecked", Any).SetValue(form, false);
-            Func<bool> generating = Answer<AsyncGeneratorDialog>(d => d.Close());
             Click(form, "newToolStripMenuItem");
             Assert.True(form.IsDisposed);
             Assert.Equal(RegistrationStatus.InvalidLicense, Preferences.RegistrationStatus);
-            Assert.False(generating());
+            Assert.Null(Field<PuzzleState>(form, "_puzzleState"));
         }
 
         [Fact]
