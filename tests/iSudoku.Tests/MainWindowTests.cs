@@ -1,10 +1,10 @@
 namespace Syrobex.iSudoku.Tests
 {
     using System;
+    using System.Drawing;
     using System.IO;
     using System.Linq;
     using System.Reflection;
-    using System.Drawing;
     using System.Windows.Forms;
     using Microsoft.Win32;
     using Syrobex.iSudoku.Utilities;
@@ -321,19 +321,6 @@ namespace Syrobex.iSudoku.Tests
                 Assert.False(Field<Controls.TextStatefulButton>(form, "btn2").Checked);
             }
         }
-
-        [Fact]
-        public void PenAndPencilButtonsSetTheInputMode()
-        {
-            Preferences.RightButtonForPencil = false;
-            using (FormMain form = Start())
-            {
-                Click(form, "btnPencil");
-                Assert.Equal(InputMode.PencilMode, Preferences.InputMode);
-                Click(form, "btnPen");
-                Assert.Equal(InputMode.PenMode, Preferences.InputMode);
-            }
-        }
     
         // An easy puzzle that singles solve, and its solution.
         const string Easy = "..3.2.6..9..3.5..1..18.64....81.29..7.......8..67.82....26.95..8..2.3..9..5.1.3..";
@@ -452,6 +439,8 @@ namespace Syrobex.iSudoku.Tests
                 ClickCell(form, 1);
                 Assert.True(Board(form).PossibleCandidates[1][3]);
                 Assert.False(Board(form).CurrentPuzzle[1].HasValue);
+                Click(form, "btnPen");
+                Assert.Equal(InputMode.PenMode, Preferences.InputMode);
                 Click(form, "undoButton");
                 Click(form, "undoButton");
                 Assert.Equal(Easy, Current(form));
