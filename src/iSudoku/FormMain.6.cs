@@ -168,6 +168,18 @@ namespace Syrobex.iSudoku
         }
 
         /// <summary>
+        /// The pad computes its paths and step count when it is built: it is rebuilt, as OK in the
+        /// Options dialog does, so that the next cell clicked plays the animation just chosen.
+        /// </summary>
+        private void OnDialerAnimationChanged()
+        {
+            if (Preferences.DialerType != DialerType.None)
+            {
+                this.pnlSudoku.CreateDialerPad(false);
+            }
+        }
+
+        /// <summary>
         /// Only UseDialerAnimation is changed here; the stored animation type is kept, and the
         /// other items turn the animation back on.
         /// </summary>
@@ -176,6 +188,7 @@ namespace Syrobex.iSudoku
             this.UncheckAllAnimationTypes();
             this.noAnimationToolStripMenuItem.Checked = true;
             Preferences.UseDialerAnimation = false;
+            this.OnDialerAnimationChanged();
         }
 
         private void miToolsAniFadeEffect_Click(object sender, EventArgs e)
@@ -184,6 +197,7 @@ namespace Syrobex.iSudoku
             this.fadeEffectToolStripMenuItem.Checked = true;
             Preferences.DialerAnimationType = DialerAnimationType.FadeInFadeOut;
             Preferences.UseDialerAnimation = true;
+            this.OnDialerAnimationChanged();
         }
 
         private void miToolsAniRadiate_Click(object sender, EventArgs e)
@@ -192,6 +206,7 @@ namespace Syrobex.iSudoku
             this.radiateToolStripMenuItem.Checked = true;
             Preferences.DialerAnimationType = DialerAnimationType.Spoke;
             Preferences.UseDialerAnimation = true;
+            this.OnDialerAnimationChanged();
         }
 
         private void miToolsAniSpin_Click(object sender, EventArgs e)
@@ -200,6 +215,7 @@ namespace Syrobex.iSudoku
             this.spinToolStripMenuItem.Checked = true;
             Preferences.DialerAnimationType = DialerAnimationType.Spiral;
             Preferences.UseDialerAnimation = true;
+            this.OnDialerAnimationChanged();
         }
 
         private void miToolsAllowMultiNumberInput_Click(object sender, EventArgs e)

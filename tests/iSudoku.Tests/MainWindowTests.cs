@@ -245,6 +245,11 @@ namespace Syrobex.iSudoku.Tests
                 Assert.True(Preferences.UseDialerAnimation);
                 Assert.False(Field<ToolStripMenuItem>(form, "noAnimationToolStripMenuItem").Checked);
                 Assert.Equal(DialerType.Round, Preferences.DialerType);
+                // The pad itself follows the menu: Radiate's six steps, then Spin's eight.
+                DialerHelper pad = Field<DialerHelper>(Board(form), "_dialerHelper");
+                Assert.Equal(6, pad.TotalSteps);
+                Click(form, "spinToolStripMenuItem");
+                Assert.Equal(8, pad.TotalSteps);
             }
         }
 
