@@ -193,7 +193,13 @@ namespace Syrobex.iSudoku
             // the caller.
             try
             {
+                // InitializeComponent scales the form to its font, and FormMain_Resize stores that
+                // size and state: the stored ones are kept for OnOpenLoadWindowInfo.
+                System.Drawing.Size windowSize = Preferences.WindowSize;
+                FormWindowState windowState = Preferences.WindowState;
                 InitializeComponent();
+                Preferences.WindowSize = windowSize;
+                Preferences.WindowState = windowState;
 
                 // Read first use date.
                 var firstUseDateTime = new DateTime();

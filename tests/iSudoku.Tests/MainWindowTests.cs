@@ -254,6 +254,21 @@ namespace Syrobex.iSudoku.Tests
         }
 
         [Fact]
+        public void StoredWindowSizeAndStateComeBack()
+        {
+            Preferences.WindowState = FormWindowState.Normal;
+            Preferences.WindowSize = new Size(900, 700);
+            Preferences.WindowPos = new Point(30, 40);
+            using (FormMain form = Start())
+                Assert.Equal(new Rectangle(30, 40, 900, 700), form.Bounds);
+            // Without a window manager Show leaves a window normal: the state is the one it is built with.
+            Preferences.WindowState = FormWindowState.Maximized;
+            using (FormMain form = new FormMain())
+                Assert.Equal(FormWindowState.Maximized, form.WindowState);
+            Preferences.WindowState = FormWindowState.Normal;
+        }
+
+        [Fact]
         public void LanguageMenuSwitchesTheTexts()
         {
             using (FormMain form = Start())
