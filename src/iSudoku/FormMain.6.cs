@@ -373,17 +373,11 @@ namespace Syrobex.iSudoku
         {
             try
             {
-                // The text is set with autoConvert true so other text formats can be derived from
-                // it. Passing true to SetDataObject keeps the data on the clipboard after the
+                // The text goes on the clipboard as a plain string: Mono, given a DataObject, reads
+                // any later clipboard text, another program's too, with its binary deserializer and
+                // throws. Passing true to SetDataObject keeps the data on the clipboard after the
                 // application exits.
-                IDataObject dataObject = new DataObject();
-                dataObject.SetData(DataFormats.Text, true, this.SavePuzzleToTextString(false));
-                Clipboard.SetDataObject(dataObject, true);
-                IDisposable disposable = dataObject as IDisposable;
-                if (disposable != null)
-                {
-                    disposable.Dispose();
-                }
+                Clipboard.SetDataObject(this.SavePuzzleToTextString(false), true);
             }
             catch (Exception)
             {

@@ -53,7 +53,8 @@ namespace Syrobex.iSudoku.Tests
         static FormMain Pasted(string puzzle)
         {
             FormMain form = new FormMain();
-            Clipboard.SetText(puzzle);
+            // Not SetText: Mono would read every later clipboard text of this process as binary data.
+            Clipboard.SetDataObject(puzzle);
             Call(form, "miPaste_Click", form, EventArgs.Empty);
             return form;
         }
@@ -183,6 +184,54 @@ namespace Syrobex.iSudoku.Tests
                 Call(form, "copyAsImageToolStripMenuItem_Click", form, EventArgs.Empty);
                 Call(form, "CheckPasteEnable");
                 Assert.False(Field<ToolStripMenuItem>(form, "pasteToolStripMenuItem").Enabled);
+            }
+        }
+
+        [System.Runtime.InteropServices.DllImport("libX11.so.6")]
+        static extern IntPtr XOpenDisplay(IntPtr name);
+
+        [System.Runtime.InteropServices.DllImport("libX11.so.6")]
+        static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+
+        [System.Runtime.InteropServices.DllImport("libX11.so.6")]
+        static extern IntPtr XGetSelectionOwner(IntPtr display, IntPtr selection);
+
+        /// <summary>
+        /// Puts text on the clipboard from another program, as a user would, and waits until the X
+        /// server has made that program the clipboard's owner.
+        /// </summary>
+        static void CopyInAnotherProgram(string text)
+        {
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            IntPtr clipboard = XInternAtom(display, "CLIPBOARD", false);
+            IntPtr owner = XGetSelectionOwner(display, clipboard);
+            using (System.Diagnostics.Process xclip = System.Diagnostics.Process.Start(
+                new System.Diagnostics.ProcessStartInfo("xclip", "-i -selection clipboard") { UseShellExecute = false, RedirectStandardInput = true }))
+            {
+                xclip.StandardInput.Write(text);
+                xclip.StandardInput.Close();
+                xclip.WaitForExit();
+            }
+            for (int i = 0; i < 100 && XGetSelectionOwner(display, clipboard) == owner; i++)
+                System.Threading.Thread.Sleep(20);
+        }
+
+        [Fact]
+        public void AfterCopyTextFromAnotherProgramLeavesPasteWorking()
+        {
+            using (FormMain form = Pasted(Easy))
+            {
+                Call(form, "copyToolStripMenuItem_Click", form, EventArgs.Empty);
+                // The window's message loop runs after a menu click.
+                Application.DoEvents();
+                CopyInAnotherProgram("hello");
+                Call(form, "miTools_DropDownOpening", form, EventArgs.Empty);
+                Assert.False(Field<ToolStripMenuItem>(form, "pasteToolStripMenuItem").Enabled);
+                CopyInAnotherProgram(Hard);
+                Call(form, "miTools_DropDownOpening", form, EventArgs.Empty);
+                Assert.True(Field<ToolStripMenuItem>(form, "pasteToolStripMenuItem").Enabled);
+                Call(form, "miPaste_Click", form, EventArgs.Empty);
+                Assert.Equal(Hard, Field<PuzzleState>(form, "_puzzleState").ToString());
             }
         }
 

@@ -361,7 +361,8 @@ namespace Syrobex.iSudoku.Tests
 
         static void Paste(FormMain form, string puzzle)
         {
-            Clipboard.SetText(puzzle);
+            // Not SetText: Mono would read every later clipboard text of this process as binary data.
+            Clipboard.SetDataObject(puzzle);
             Call(form, "miTools_DropDownOpening", form, EventArgs.Empty);
             Click(form, "pasteToolStripMenuItem");
         }
@@ -407,7 +408,7 @@ namespace Syrobex.iSudoku.Tests
                 Assert.True(Field<ToolStripMenuItem>(form, "saveToolStripMenuItem").Enabled);
                 Preferences.SynchronizeCopyWithFileSettings = false;
                 Preferences.CopyFormat = PuzzleFormat.WithoutCandidates;
-                Clipboard.SetText("no puzzle");
+                Clipboard.SetDataObject("no puzzle");
                 Click(form, "copyToolStripMenuItem");
                 Paste(form, Clipboard.GetText());
                 Assert.Equal(Easy, Current(form));
