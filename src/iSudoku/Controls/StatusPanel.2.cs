@@ -101,6 +101,7 @@ namespace Syrobex.iSuDoKu.Controls
 				Font fontTmp = _font;
 				_font = new Font(ResourceHelper.GeneralFontName2Text, fontTmp.Size,
 									 fontTmp.Style);
+				fontTmp.Dispose();
 			}
 		}
 
@@ -150,7 +151,9 @@ namespace Syrobex.iSuDoKu.Controls
 			{
 				sizeInPoints = 8;
 			}
-			_font = new Font(_font.Name, sizeInPoints, _font.Style);
+			Font fontOld = _font;
+			_font = new Font(fontOld.Name, sizeInPoints, fontOld.Style);
+			fontOld.Dispose();
 		}
 		#endregion
 
