@@ -91,6 +91,7 @@ namespace Syrobex.iSudoku.Controls
                 // Keeps the size and style but switches to the font family for the current
                 // culture, so the next paint rescales from the same size.
                 _font = new Font(ResourceHelper.GeneralFontName2Text, savedFont.Size, savedFont.Style);
+                savedFont.Dispose();
             }
         }
 
@@ -146,7 +147,9 @@ namespace Syrobex.iSudoku.Controls
             }
             // Replaces _font with the scaled size, keeping name and style; the next paint measures
             // with this size again.
-            _font = new Font(_font.Name, fontSizeInPoints, _font.Style);
+            Font oldFont = _font;
+            _font = new Font(oldFont.Name, fontSizeInPoints, oldFont.Style);
+            oldFont.Dispose();
         }
 
         #region 面板事件处理
