@@ -139,6 +139,11 @@ namespace Syrobex.iSuDoKu.Controls
 				_timer.Dispose();
 				_timer = null;
 			}
+			if ( _aniTimer != null )
+			{
+				_aniTimer.Dispose();
+				_aniTimer = null;
+			}
 			if ( _fontPen != null )
 			{
 				_fontPen.Dispose();
@@ -764,7 +769,12 @@ namespace Syrobex.iSuDoKu.Controls
 		private void SetCurrentPuzzle()
 		{
 			if ( _originalPuzzle != null )
+			{
+				PuzzleState oldPuzzle = _currentPuzzle;
 				_currentPuzzle = (PuzzleState)_originalPuzzle.Clone();
+				if ( oldPuzzle != null && !object.ReferenceEquals(oldPuzzle, _originalPuzzle) )
+					oldPuzzle.Dispose();
+			}
 			else
 			{
 				if ( _currentPuzzle != null )
@@ -961,7 +971,7 @@ namespace Syrobex.iSuDoKu.Controls
 					bool replaced = false;                                              // the puzzle will be changed
 
                     // new number inserted or normal number removed
-                    CandidateChanges changes = number == 0 ? CandidateChanges.AddOne : CandidateChanges.Removed;
+                    CandidateChanges changes = number != 0 ? CandidateChanges.AddOne : CandidateChanges.Removed;
 					if ( Preferences.InputMode == InputMode.PenMode )
 					{
 						if ( number != 0 )
@@ -1134,7 +1144,9 @@ namespace Syrobex.iSuDoKu.Controls
 			// cell the text is about 28 pixels high.
 			double newPencilSize = (double)_cellSize * 0.7f;
 			float heightRatio = (float)(newPencilSize / sizePencil.Height);
-			tmpFont = new Font(tmpFont.Name, (float)(tmpFont.SizeInPoints*(double)heightRatio), tmpFont.Style);
+			Font scaledFont = new Font(tmpFont.Name, (float)(tmpFont.SizeInPoints*(double)heightRatio), tmpFont.Style);
+			tmpFont.Dispose();
+			tmpFont = scaledFont;
 
 			string num = string.Format("{0}?", value);
 			SolidBrush pencilBrush = new SolidBrush(Preferences.PencilColor);
@@ -1476,7 +1488,8 @@ namespace Syrobex.iSuDoKu.Controls
 			}
 
 			/* 3. draw frame */
-            g.DrawRectangle(new Pen(Preferences.FrameColor, 2), _rectPuzzle);				// draw frame
+            using ( Pen framePen = new Pen(Preferences.FrameColor, 2) )
+                g.DrawRectangle(framePen, _rectPuzzle);				// draw frame
             index = _rectPuzzle.X + (int)_cellSize;
             count = _rectPuzzle.Y + (int)_cellSize;
 
