@@ -117,15 +117,21 @@ namespace Syrobex.iSudoku.Tests
         {
             Preferences.ShowErrorInput = warnOnError;
             ShowBoard();
+            _panel.CurrentNumber = 4;
+            ClickAt(CellCentre(1, 1));
             _panel.CurrentNumber = 5;
             ClickAt(CellCentre(4, 0));
             Assert.Equal(warnOnError, _panel.Lock);
 
             // The conflicting digit blinks, then is taken out again.
-            Pump(3000, () => _changes.Count != 0);
-            Assert.Equal(new[] { "5 4 AddOne " + warnOnError }, _changes);
+            Pump(3000, () => _changes.Count != 1);
             Assert.Equal(!warnOnError, _panel.CurrentPuzzle[4].HasValue);
             Assert.False(_panel.Lock);
+
+            // The next move is reported as usual.
+            _panel.CurrentNumber = 0;
+            ClickAt(CellCentre(1, 1));
+            Assert.Equal(new[] { "4 10 AddOne False", "5 4 AddOne " + warnOnError, "4 10 RemoveOne False" }, _changes);
         }
 
         // Opens the dialer pad on a cell and, once it takes clicks, clicks the button of number

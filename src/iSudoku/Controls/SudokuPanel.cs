@@ -197,6 +197,11 @@ namespace Syrobex.iSudoku.Controls
 				_timer.Dispose();
 				_timer = null;
 			}
+			if (_aniTimer != null)
+			{
+				_aniTimer.Dispose();
+				_aniTimer = null;
+			}
 			if (_fontPen != null)
 			{
 				_fontPen.Dispose();
@@ -584,6 +589,7 @@ namespace Syrobex.iSudoku.Controls
 				_onPuzzleChanged(intArray, (uint)_errorPosition, CandidateChanges.AddOne, true);
 
 				_errorPosition = -1;
+				_conflictList.Clear();
 			}
 			else
 			{
@@ -920,7 +926,11 @@ namespace Syrobex.iSudoku.Controls
 		private void SetCurrentPuzzle()
 		{
 			if (_originalPuzzle != null)
+			{
+				if (_currentPuzzle != null)
+					_currentPuzzle.Dispose();
 				_currentPuzzle = (PuzzleState)_originalPuzzle.Clone();
+			}
 			else
 			{
 				if (_currentPuzzle != null)
@@ -1350,7 +1360,9 @@ namespace Syrobex.iSudoku.Controls
 			SizeF stringSize = g.MeasureString("8?", font);
 			double heightWanted = (float)_cellSize * 0.7f;
 			float fontSizeInPixels = (float)(heightWanted / stringSize.Height);
-			font = new Font(font.Name, (float)(font.SizeInPoints * fontSizeInPixels), font.Style);
+			Font measureFont = font;
+			font = new Font(measureFont.Name, (float)(measureFont.SizeInPoints * fontSizeInPixels), measureFont.Style);
+			measureFont.Dispose();
 			string valueString = string.Format("{0}?", value);
 			Brush brush = new SolidBrush(Preferences.PencilColor);
 			StringFormat halfHeight = new StringFormat();
