@@ -631,16 +631,22 @@ namespace Syrobex.iSuDoKu
 
                             // FilterIndex is 1-based and follows the order of the entries in
                             // Filter: 1 is .isd and 2 is .txt.
-                            switch (sfd.FilterIndex)
+                            try
                             {
-                                case 1: // isudoku files
-                                    SaveFullPuzzle(fileStream);
-                                    break;
-                                case 2: // text files
-                                    SavePuzzleToTextStream(fileStream);
-                                    break;
+                                switch (sfd.FilterIndex)
+                                {
+                                    case 1: // isudoku files
+                                        SaveFullPuzzle(fileStream);
+                                        break;
+                                    case 2: // text files
+                                        SavePuzzleToTextStream(fileStream);
+                                        break;
+                                }
                             }
-                            fileStream.Close();
+                            finally
+                            {
+                                fileStream.Close();
+                            }
                             // Cleared only after a write that did not throw. If the save fails,
                             // the puzzle stays marked as modified.
                             _modified = false;
