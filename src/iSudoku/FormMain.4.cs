@@ -375,22 +375,24 @@ namespace Syrobex.iSudoku {
                 return;
             }
             try {
-                SaveFileDialog dialog = new SaveFileDialog();
-                dialog.InitialDirectory = Preferences.LoadSaveDirectory;
-                dialog.Filter = "iSudoku files (*.isd)|*.isd|Text files (*.txt)|*.txt";
-                dialog.FilterIndex = 1;
-                dialog.RestoreDirectory = true;
-                if (dialog.ShowDialog() == DialogResult.OK) {
-                    Stream stream = dialog.OpenFile();
-                    if (stream != null) {
-                        Preferences.LoadSaveDirectory = Path.GetDirectoryName(dialog.FileName);
-                        if (dialog.FilterIndex == 1) {
-                            SaveFullPuzzle(stream);
-                        } else if (dialog.FilterIndex == 2) {
-                            SavePuzzleToTextStream(stream);
+                using (SaveFileDialog dialog = new SaveFileDialog()) {
+                    dialog.InitialDirectory = Preferences.LoadSaveDirectory;
+                    dialog.Filter = "iSudoku files (*.isd)|*.isd|Text files (*.txt)|*.txt";
+                    dialog.FilterIndex = 1;
+                    dialog.RestoreDirectory = true;
+                    if (dialog.ShowDialog() == DialogResult.OK) {
+                        using (Stream stream = dialog.OpenFile()) {
+                            if (stream != null) {
+                                Preferences.LoadSaveDirectory = Path.GetDirectoryName(dialog.FileName);
+                                if (dialog.FilterIndex == 1) {
+                                    SaveFullPuzzle(stream);
+                                } else if (dialog.FilterIndex == 2) {
+                                    SavePuzzleToTextStream(stream);
+                                }
+                                stream.Close();
+                                _modified = false;
+                            }
                         }
-                        stream.Close();
-                        _modified = false;
                     }
                 }
             }
