@@ -90,6 +90,7 @@ namespace Syrobex.iSuDoKu
 		{
 			this.UncheckAllAnimationTypes();
 			this.fadeEffectToolStripMenuItem.Checked = true;
+			Preferences.UseDialerAnimation = true;
 			Preferences.DialerAnimationType = DialerAnimationType.FadeInFadeOut;
 		}
 
@@ -97,6 +98,7 @@ namespace Syrobex.iSuDoKu
 		{
 			this.UncheckAllAnimationTypes();
 			this.radiateToolStripMenuItem.Checked = true;
+			Preferences.UseDialerAnimation = true;
 			Preferences.DialerAnimationType = DialerAnimationType.Spoke;
 		}
 
@@ -104,6 +106,7 @@ namespace Syrobex.iSuDoKu
 		{
 			this.UncheckAllAnimationTypes();
 			this.spinToolStripMenuItem.Checked = true;
+			Preferences.UseDialerAnimation = true;
 			Preferences.DialerAnimationType = DialerAnimationType.Spiral;
 		}
 
@@ -351,11 +354,18 @@ namespace Syrobex.iSuDoKu
 			backColor = System.Drawing.Color.White;
 			// Fill with white first, so areas DoPaint leaves untouched come out white rather than
 			// transparent.
-			g.FillRectangle(new System.Drawing.SolidBrush(backColor), rect);
+			using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(backColor))
+			{
+				g.FillRectangle(brush, rect);
+			}
 			this.pnlSuDoKu.DoPaint(g, false);
+			g.Dispose();
 			// The source rectangle selects the cropped area, and it is drawn at (0,0) of the
 			// smaller result image.
-			System.Drawing.Graphics.FromImage(image).DrawImage(retvalue, 0, 0, rect2, System.Drawing.GraphicsUnit.Pixel);
+			using (System.Drawing.Graphics g2 = System.Drawing.Graphics.FromImage(image))
+			{
+				g2.DrawImage(retvalue, 0, 0, rect2, System.Drawing.GraphicsUnit.Pixel);
+			}
 			// Only the full-size intermediate bitmap is disposed here. The caller owns the
 			// returned image and must dispose it.
 			if (retvalue != null)
@@ -387,55 +397,67 @@ namespace Syrobex.iSuDoKu
 			try
 			{
 				System.Drawing.Bitmap image = this.GetBitmapForCopyOrSave(true);
-				System.IO.Stream istream;
-				System.Windows.Forms.SaveFileDialog previewDialog = new System.Windows.Forms.SaveFileDialog();
-				previewDialog.InitialDirectory = Preferences.ImageSaveDirectory;
-				previewDialog.Filter = "Bitmap file (*.bmp)|*.bmp|JPEG file (*.jpg, *.jpeg)|*.jpg|PNG file (*.png)|*.png|GIF file (*.gif)|*.gif|TIFF file (*.tif, *.tiff)|*.tif";
-				previewDialog.FilterIndex = 1;
-				previewDialog.RestoreDirectory = true;
-				if (previewDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+				try
 				{
-					istream = previewDialog.OpenFile();
-					if (istream != null)
+					System.IO.Stream istream;
+					System.Windows.Forms.SaveFileDialog previewDialog = new System.Windows.Forms.SaveFileDialog();
+					previewDialog.InitialDirectory = Preferences.ImageSaveDirectory;
+					previewDialog.Filter = "Bitmap file (*.bmp)|*.bmp|JPEG file (*.jpg, *.jpeg)|*.jpg|PNG file (*.png)|*.png|GIF file (*.gif)|*.gif|TIFF file (*.tif, *.tiff)|*.tif";
+					previewDialog.FilterIndex = 1;
+					previewDialog.RestoreDirectory = true;
+					if (previewDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 					{
-						// FilterIndex is 1-based, so subtract one to match the order of formats in
-						// the filter string.
-						switch (previewDialog.FilterIndex - 1)
+						istream = previewDialog.OpenFile();
+						if (istream != null)
 						{
-							case 0:
+							try
+							{
+								// FilterIndex is 1-based, so subtract one to match the order of formats in
+								// the filter string.
+								switch (previewDialog.FilterIndex - 1)
 								{
-									image.Save(istream, System.Drawing.Imaging.ImageFormat.Bmp);
-									break;
+									case 0:
+										{
+											image.Save(istream, System.Drawing.Imaging.ImageFormat.Bmp);
+											break;
+										}
+									case 1:
+										{
+											image.Save(istream, System.Drawing.Imaging.ImageFormat.Jpeg);
+											break;
+										}
+									case 2:
+										{
+											image.Save(istream, System.Drawing.Imaging.ImageFormat.Png);
+											break;
+										}
+									case 3:
+										{
+											image.Save(istream, System.Drawing.Imaging.ImageFormat.Gif);
+											break;
+										}
+									case 4:
+										{
+											image.Save(istream, System.Drawing.Imaging.ImageFormat.Tiff);
+											break;
+										}
 								}
-							case 1:
-								{
-									image.Save(istream, System.Drawing.Imaging.ImageFormat.Jpeg);
-									break;
-								}
-							case 2:
-								{
-									image.Save(istream, System.Drawing.Imaging.ImageFormat.Png);
-									break;
-								}
-							case 3:
-								{
-									image.Save(istream, System.Drawing.Imaging.ImageFormat.Gif);
-									break;
-								}
-							case 4:
-								{
-									image.Save(istream, System.Drawing.Imaging.ImageFormat.Tiff);
-									break;
-								}
+							}
+							finally
+							{
+								// The stream is closed only when the dialog returned one.
+								istream.Close();
+							}
 						}
-						// The stream is closed only when the dialog returned one.
-						istream.Close();
 					}
 				}
-				// The image is disposed whether or not the user confirmed the dialog.
-				if (image != null)
+				finally
 				{
-					image.Dispose();
+					// The image is disposed whether or not the user confirmed the dialog.
+					if (image != null)
+					{
+						image.Dispose();
+					}
 				}
 			}
 			catch (System.Exception)
