@@ -613,7 +613,7 @@ namespace Syrobex.iSuDoKu
 						int post = 0;
 
 						// line loop
-						for (int j = 0; j < state.CellNumber; )
+						for (int j = 0; post < state.CellNumber; )
 						{
 							// cell loop
 							if (post % state.PuzzleSize == 0 && post != 0)
@@ -1320,7 +1320,7 @@ namespace Syrobex.iSuDoKu
 					if (openFileDialog1.ShowDialog() == DialogResult.OK)
 					{
 						// Get file stream
-						System.IO.Stream stream = openFileDialog1.OpenFile();
+						using (System.IO.Stream stream = openFileDialog1.OpenFile())
 
 						if (stream != null)
 						{
