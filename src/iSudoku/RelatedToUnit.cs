@@ -179,7 +179,7 @@ namespace Syrobex.iSudoku {
                     if (tempCKing != null) {
                         // Lengths are checked before the loops, so indexing into target's lists
                         // stays in range.
-                        if (CellsKilled.Count != tempCK.Count) {
+                        if (CellsKilled == null || CellsKilling == null || CellsKilled.Count != tempCK.Count) {
                             return 1;
                         }
                         // Order matters: CellsKilled {3, 5} against {5, 3} differs at index 0 and
