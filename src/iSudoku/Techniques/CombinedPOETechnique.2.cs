@@ -37,7 +37,14 @@ namespace Syrobex.iSuDoKu.Techniques
                     this.GetAllUnfilledNumbersInUnit(state, PuzzleUnit.Box, box, index, unfilled);
                     // The reduction call fills _blurryList, which ProcessUnfilledNumbers then
                     // reads, so this order must be kept.
-                    if (unfilled.Count != 0 && (this.ReduceUnfilledNumbersToCombinedCellSets(state, box, index, true) || this.ReduceUnfilledNumbersToCombinedCellSets(state, box, index, false)) && this.ProcessUnfilledNumbers(state, unfilled, this._blurryList, boxMinPoint, boxMaxPoint, PuzzleUnit.Box, index, message, doElimination, false))
+                    if (unfilled.Count != 0 && this.ReduceUnfilledNumbersToCombinedCellSets(state, box, index, true) && this.ProcessUnfilledNumbers(state, unfilled, this._blurryList, boxMinPoint, boxMaxPoint, PuzzleUnit.Box, index, message, doElimination, false))
+                    {
+                        return true;
+                    }
+                    this._blurryList.Clear();
+                    // The rows' attempt may have shortened the list, so the columns start afresh.
+                    this.GetAllUnfilledNumbersInUnit(state, PuzzleUnit.Box, box, index, unfilled);
+                    if (unfilled.Count != 0 && this.ReduceUnfilledNumbersToCombinedCellSets(state, box, index, false) && this.ProcessUnfilledNumbers(state, unfilled, this._blurryList, boxMinPoint, boxMaxPoint, PuzzleUnit.Box, index, message, doElimination, false))
                     {
                         return true;
                     }
@@ -260,6 +267,12 @@ namespace Syrobex.iSuDoKu.Techniques
           [MarshalAs(UnmanagedType.U1)] bool checkRow)
         {
             List<uint> numList = new List<uint>();
+            int boxCount = 0;
+            foreach (List<uint> boxUnfilled in unfilledArray)
+            {
+                if (boxUnfilled != null)
+                    ++boxCount;
+            }
             int index1 = 0;
             if (0 < unfilledArray.Length)
             {
@@ -282,7 +295,7 @@ namespace Syrobex.iSuDoKu.Techniques
                                     numList.Add((uint) num);
                                 // More distinct lines than boxes means the candidates cannot be
                                 // covered, so no combination exists.
-                                if (numList.Count > unfilledArray.Length)
+                                if (numList.Count > boxCount)
                                     return (List<UnitNumberPair>) null;
                                 ++index2;
                             }
