@@ -215,10 +215,10 @@ namespace Syrobex.iSuDoKu.Techniques
             }
 
             List<RelatedActions> tmpRaList = new List<RelatedActions>();
-            // This loops until one unfilled cell is left. Each pass sets the chosen score to 0, so
-            // when all scores are 0, index 0 is picked again. If no reduction is possible, the
-            // loop never ends.
-            while (unfilled.Count != 1)
+            // This loops until at most one unfilled cell is left. Each pass sets the chosen score
+            // to 0, and when all scores are 0 no action is left that can remove a cell, so the
+            // loop ends.
+            while (unfilled.Count > 1)
             {
                 int maxIndex = 0;
                 for (int i = 1; i < removedUnfilled.Length; i++)
@@ -226,14 +226,15 @@ namespace Syrobex.iSuDoKu.Techniques
                     if (removedUnfilled[i] > removedUnfilled[maxIndex])
                         maxIndex = i;
                 }
+                if (removedUnfilled[maxIndex] == 0)
+                    break;
 
                 // The chosen action's score is set to 0 so the next pass picks the next-highest
                 // action.
                 removedUnfilled[maxIndex] = 0;
                 uint maxAction = raList[maxIndex].CellsKilling[0];
                 PuzzleUnit puzzleUnit = PuzzleUnit.Unknown;
-                // If an earlier pass made a removal, cellsKilled still holds that list here, and
-                // this call adds to the same list.
+                // cellsKilled is null here, so this call starts a new list for this action.
                 bool killed = TryToReduceUnfilledNumber(state, unfilled, ptMin, ptMax,
                     (int)state.GetRow(maxAction), (int)state.GetColumn(maxAction), state.GetBoxNumber(maxAction),
                     ref cellsKilled, ref puzzleUnit);
@@ -261,11 +262,12 @@ namespace Syrobex.iSuDoKu.Techniques
                 uniqueUnitNumberPair.puzzleUnit = PuzzleUnit.Unknown;
                 uniqueUnitNumberPair.unitNumber = -1;
 
-                // Every action after the first gets the same cellsKilled list object as the one
-                // before it, because the list is only replaced after a pass removes nothing.
+                // Each action gets its own cellsKilled list, which is dropped after it is handed
+                // over.
                 RelatedActions ras = new RelatedActions(cellsKilled, maxActionKillingList,
                     unitNumberPair, uniqueUnitNumberPair);
                 tmpRaList.Add(ras);
+                cellsKilled = null;
             }
 
             if (raList is IDisposable)
