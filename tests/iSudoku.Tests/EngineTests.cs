@@ -1,6 +1,7 @@
 namespace Syrobex.iSudoku.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
     using Syrobex.iSudoku.Collections;
     using Syrobex.iSudoku.ElementType;
@@ -255,6 +256,14 @@ namespace Syrobex.iSudoku.Tests
             Assert.True(technique.Execute(state, message, false));
             Assert.Equal(cells, state.ToString());
             Assert.Equal(solution[(int)message.positions[0]] - '0', message.value);
+            // An action of one cell rules out only cells in that cell's row, column or box.
+            foreach (RelatedActions action in message.additionalInfo as List<RelatedActions> ?? new List<RelatedActions>())
+            {
+                uint by = action.CellsKilling[0];
+                if (action.CellsKilling.Count == 1)
+                    Assert.All(action.CellsKilled, cell => Assert.True(state.GetRow(cell) == state.GetRow(by)
+                        || state.GetColumn(cell) == state.GetColumn(by) || state.GetBoxNumber(cell) == state.GetBoxNumber(by)));
+            }
             Assert.StartsWith("<" + technique + "> ", MessageHelper.InterpretMessage(message, state));
         }
     }

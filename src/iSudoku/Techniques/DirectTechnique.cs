@@ -135,7 +135,7 @@ namespace Syrobex.iSudoku.Techniques
             }
 
             List<RelatedActions> newSet = new List<RelatedActions>();
-            while (unfilled.Count != 1)
+            while (unfilled.Count > 1)
             {
                 int worstOne, jj2;
 
@@ -145,7 +145,9 @@ namespace Syrobex.iSudoku.Techniques
                         worstOne = jj2;
                 }
 
-                killZones[worstOne] = 0;
+                if (killZones[worstOne] < 0)
+                    break;
+                killZones[worstOne] = -1;
                 uint cell = raList[worstOne].CellsKilling[0];
                 PuzzleUnit unit = PuzzleUnit.Unknown;
                 {
@@ -156,6 +158,7 @@ namespace Syrobex.iSudoku.Techniques
                     int idxColumn = (int)state.GetColumn(cell);
                     int idxRegion = state.GetBoxNumber(cell);
 
+                    newlyKilled = null;
                     TryToReduceUnfilledNumber(state, unfilled, ptMin, ptMax, idxRow, idxColumn, idxRegion,
                         ref newlyKilled, ref unit);
                     if (unit == PuzzleUnit.Unknown)
