@@ -133,7 +133,7 @@ namespace Syrobex.iSudoku.Techniques
 
 			possibleCandidates[foundLocation].SetAll(false);
 			possibleCandidates[foundLocation].Set(b, true);
-			numberOfChanges++;
+			numberOfChanges = 1;
 
 			BeginnerTechnique.SetSoleCandidate(state, possibleCandidates, (uint)foundLocation);
 			return BeginnerTechnique.DoColumnRowAndBlockElimination(state, possibleCandidates, ref numberOfChanges, (uint)foundLocation);
