@@ -91,7 +91,8 @@ namespace Syrobex.iSuDoKu.Techniques
                 for (var y = 0; y < possibleCandidates.Length; ++y)
                 {
                     // Only cells with 2 to N candidates can belong to a naked subset of size N.
-                    if (possibleCandidates[y].CountSet >= 2 &&
+                    if (possibleCandidates[y] &&
+                        possibleCandidates[y].CountSet >= 2 &&
                         possibleCandidates[y].CountSet <= _subsetSize)
                     {
                         // Set true first and cleared if the cell holds any value outside the
