@@ -107,10 +107,11 @@ namespace Syrobex.iSuDoKu.Techniques
                             if (!IsValid(foundPositions, 3))
                                 continue;
                             // IsValid(…, 3) proved at most three distinct positions;
-                            // GetUniqueNumberArray throws unless there are exactly three, so a
-                            // pattern whose three lines share only two positions raises an
-                            // exception here.
+                            // GetUniqueNumberArray returns null unless there are exactly three, so a
+                            // pattern whose three lines share only two positions is skipped here.
                             int[] uniqueNumbers = GetUniqueNumberArray(foundPositions);
+                            if (uniqueNumbers == null)
+                                continue;
                             // Checked 3 rows, now calculate the index and delete the candidates in the column
                             for (int i = 0; i < state.CellNumber; i += state.PuzzleSize)
                             {
@@ -300,6 +301,8 @@ namespace Syrobex.iSuDoKu.Techniques
                             if (!IsValid(foundPositions, 3))
                                 continue;
                             int[] uniqueNumbers = GetUniqueNumberArray(foundPositions);
+                            if (uniqueNumbers == null)
+                                continue;
                             // Checked 3 columns, now calculate the index and delete the candidates in the row
                             for (int i = 0; i < state.PuzzleSize; i++)
                             {
@@ -472,7 +475,7 @@ namespace Syrobex.iSuDoKu.Techniques
             // Fewer than three distinct positions means the three lines share only two, which this
             // step does not handle.
             if (foundCandidates != 3)
-                throw new ArgumentOutOfRangeException("Swordfish count");
+                return null;
             return uniqueNumbers;
         }
 
