@@ -713,9 +713,11 @@ namespace Syrobex.iSudoku.Utilities
 
 				// Each call builds a font from the current one, so the result depends only on the
 				// measured ratio and not on how many times it has been called.
+				Font oldFont = _font;
 				_font = new Font(_font.Name,
 						(float)((float)(_font.SizeInPoints) * ptSize),
 						_font.Style);
+				oldFont.Dispose();
 			}
 		}
 
