@@ -58,24 +58,24 @@ namespace Syrobex.iSuDoKu.Utilities
                         {
                             unp.puzzleUnit = PuzzleUnit.Row;
                             unp.unitNumber = (int) state.GetRow (message.positions [i]);
-                            // BinarySearch only finds an existing pair if RelatedUnits stays
-                            // sorted, yet new pairs are appended at the end, so a duplicate check
-                            // here holds only while appends keep that order.
-                            if (_clogicAction.RelatedUnits.BinarySearch (unp) < 0)
+                            // IndexOf finds an existing pair wherever it sits in RelatedUnits,
+                            // so new pairs can be appended at the end and each pair is still
+                            // added only once.
+                            if (_clogicAction.RelatedUnits.IndexOf (unp) < 0)
                                 _clogicAction.RelatedUnits.Add (unp);
                         }
                         if (message.puzzleUnit == PuzzleUnit.Column || message.puzzleUnit == PuzzleUnit.All)
                         {
                             unp.puzzleUnit = PuzzleUnit.Column;
                             unp.unitNumber = (int)state.GetColumn (message.positions [i]);
-                            if (_clogicAction.RelatedUnits.BinarySearch (unp) < 0)
+                            if (_clogicAction.RelatedUnits.IndexOf (unp) < 0)
                                 _clogicAction.RelatedUnits.Add (unp);
                         }
                         if (message.puzzleUnit == PuzzleUnit.Box || message.puzzleUnit == PuzzleUnit.All)
                         {
                             unp.puzzleUnit = PuzzleUnit.Box;
                             unp.unitNumber = state.GetBoxNumber (message.positions [i]);
-                            if (_clogicAction.RelatedUnits.BinarySearch (unp) < 0)
+                            if (_clogicAction.RelatedUnits.IndexOf (unp) < 0)
                                 _clogicAction.RelatedUnits.Add (unp);
                         }
                     }
