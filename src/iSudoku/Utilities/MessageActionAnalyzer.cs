@@ -70,7 +70,7 @@ namespace Syrobex.iSudoku.Utilities
                                 {
                                     pair.puzzleUnit = PuzzleUnit.Row;
                                     pair.unitNumber = (int)state.GetRow(message.positions[i]);
-                                    if (MessageActionAnalyzer._clogicAction.RelatedUnits.BinarySearch(pair) < 0)
+                                    if (MessageActionAnalyzer._clogicAction.RelatedUnits.IndexOf(pair) < 0)
                                     {
                                         MessageActionAnalyzer._clogicAction.RelatedUnits.Add(pair);
                                     }
@@ -80,7 +80,7 @@ namespace Syrobex.iSudoku.Utilities
                                 {
                                     pair.puzzleUnit = PuzzleUnit.Column;
                                     pair.unitNumber = (int)state.GetColumn(message.positions[i]);
-                                    if (MessageActionAnalyzer._clogicAction.RelatedUnits.BinarySearch(pair) < 0)
+                                    if (MessageActionAnalyzer._clogicAction.RelatedUnits.IndexOf(pair) < 0)
                                     {
                                         MessageActionAnalyzer._clogicAction.RelatedUnits.Add(pair);
                                     }
@@ -90,7 +90,7 @@ namespace Syrobex.iSudoku.Utilities
                                 {
                                     pair.puzzleUnit = PuzzleUnit.Box;
                                     pair.unitNumber = state.GetBoxNumber(message.positions[i]);
-                                    if (MessageActionAnalyzer._clogicAction.RelatedUnits.BinarySearch(pair) < 0)
+                                    if (MessageActionAnalyzer._clogicAction.RelatedUnits.IndexOf(pair) < 0)
                                     {
                                         MessageActionAnalyzer._clogicAction.RelatedUnits.Add(pair);
                                     }
