@@ -1042,8 +1042,7 @@ namespace Syrobex.iSuDoKu.Utilities
         }
 
         /// <summary>
-        /// The last two cells are joined by AndText. The earlier cells get a space after them,
-        /// except the cell three places from the end.
+        /// The last two cells are joined by AndText. The earlier cells get a space after them.
         /// </summary>
         public static string GetSubsetPositions(SuDoKuMessage message, PuzzleState state)
         {
@@ -1061,7 +1060,7 @@ namespace Syrobex.iSuDoKu.Utilities
                 {
                     if (count == cellPosArrayLength - 2)
                         sb.Append(ResourceHelper.AndText);
-                    else if (count != cellPosArrayLength - 3)
+                    else
                         sb.Append(" ");
                 }
             }
