@@ -231,6 +231,8 @@ namespace Syrobex.iSudoku.Tests
             Assert.True(changes > 0 && after < before);
             Assert.Same(technique, message.e);
             Assert.StartsWith("<" + technique + "> ", MessageHelper.InterpretMessage(message, state));
+            // Cells named one after another are kept apart: "[A1] [B2] and [C3]".
+            Assert.DoesNotContain("][", MessageHelper.InterpretMessage(message, state));
             AssertAgreesWith(Solution(Puzzle(cells)), state, candidates);
         }
 

@@ -862,7 +862,7 @@ namespace Syrobex.iSudoku.Utilities
                     {
                         s = s + Syrobex.iSudoku.Utilities.ResourceHelper.AndText;
                     }
-                    else if (i != (length - 3))
+                    else
                     {
                         s = s + " ";
                     }
