@@ -141,6 +141,13 @@ namespace Syrobex.iSuDoKu.Utilities
                                                             Preferences.PuzzleDifficulty = (PuzzleDifficulty)_Difficulty;
                                                         }
 
+                                                        // Solving mode
+                                                        NULL = (string)(generalSubKey.GetValue("SolvingMode"));
+                                                        if (NULL != null)
+                                                        {
+                                                            Preferences.Mode = (SolvingMode)int.Parse(NULL);
+                                                        }
+
                                                         // Option tab
                                                         NULL = (string)(generalSubKey.GetValue("OptionsTabIndex"));
                                                         if (NULL != null)
@@ -808,6 +815,8 @@ namespace Syrobex.iSuDoKu.Utilities
             }
 #endregion
 
+            mainSubKey.Close();
+
             return true;
         }
         #endregion
@@ -1234,6 +1243,8 @@ namespace Syrobex.iSuDoKu.Utilities
                 return false;
             }
             #endregion
+
+            mainSubKey.Close();
 
             // return true
             return true;
