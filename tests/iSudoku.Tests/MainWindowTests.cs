@@ -623,6 +623,7 @@ namespace Syrobex.iSudoku.Tests
             Click(form, "veryEasyToolStripMenuItem");
             Click(form, "btn4");
             ClickCell(form, 0);
+            Click(form, "configButton");
             Preferences.MsgExit = true;
             Func<int> answered = AnswerMessages(DialogResult.Yes, DialogResult.Cancel);
             Click(form, "exitToolStripMenuItem");
@@ -634,9 +635,11 @@ namespace Syrobex.iSudoku.Tests
             Assert.True(form.IsDisposed);
             Preferences.PuzzleDifficulty = PuzzleDifficulty.Hard;
             Preferences.MsgExit = false;
+            Preferences.Mode = SolvingMode.DirectMode;
             RegistryHelper.ReadPreferences();
             Assert.Equal(PuzzleDifficulty.VeryEasy, Preferences.PuzzleDifficulty);
             Assert.True(Preferences.MsgExit);
+            Assert.Equal(SolvingMode.CandidatesMode, Preferences.Mode);
         }
     }
 }

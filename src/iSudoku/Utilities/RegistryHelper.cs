@@ -174,6 +174,14 @@ namespace Syrobex.iSudoku.Utilities
                                 throw new System.ArgumentNullException("PuzzleDifficultySubKey null");
                             }
 
+                            // Solving Mode
+                            value = generalSubKey.GetValue(
+                                "SolvingMode") as string;
+                            if (value != null)
+                            {
+                                Preferences.Mode = (SolvingMode)int.Parse(value);
+                            }
+
                             // Option Dialog Tab
                             value = generalSubKey.GetValue(
                                 "OptionsTabIndex") as string;
@@ -871,6 +879,8 @@ namespace Syrobex.iSudoku.Utilities
             }
             #endregion
 
+            mainSubKey.Close();
+            mainSubKey.Dispose();
             return true;
         }
 
@@ -1350,6 +1360,8 @@ namespace Syrobex.iSudoku.Utilities
             }
             #endregion
 
+            mainSubKey.Close();
+            mainSubKey.Dispose();
             return true;
         }
 
