@@ -111,6 +111,8 @@ namespace Syrobex.iSudoku.Techniques {
 
                                     if (matchCount <= 3 && matchCount >= 2 && IsValid(foundCols, 3)) {
                                         int[] check = GetUniqueNumberArray(foundCols);
+                                        if (check == null)
+                                            continue;
 
                                         for (int CheckRow = 0; CheckRow < state.CellNumber;
                                          CheckRow += puzzleSize) {
@@ -266,6 +268,8 @@ namespace Syrobex.iSudoku.Techniques {
 
                                     if (matchCount <= 3 && matchCount >= 2 && IsValid(foundRows, 3)) {
                                         int[] check = GetUniqueNumberArray(foundRows);
+                                        if (check == null)
+                                            continue;
 
                                         for (int checkColumn = 0; checkColumn < state.PuzzleSize; ++checkColumn) {
                                             if (checkColumn != column && checkColumn != secondColumn && checkColumn != thirdColumn) {
@@ -394,7 +398,7 @@ namespace Syrobex.iSudoku.Techniques {
         /// <summary>A method to get the unique points of the array</summary>
         /// <param name="foundPositions">the array from which to get the unique positions</param>
         /// <returns>an array containing the unique positions else 
-        ///		throws ArgumentOutOfRange exception</returns>
+        ///		null</returns>
         /// <remarks>method only works when array found positions contains 3 unique positions</remarks>
         public int[] GetUniqueNumberArray(int[,] foundPositions) {
             int[] uniquePositions = new int[3];
@@ -420,7 +424,7 @@ namespace Syrobex.iSudoku.Techniques {
             }
 
             if (tmpIndex != 3) {
-                throw new ArgumentOutOfRangeException("Swordfish count");
+                return null;
             }
 
             return uniquePositions;
