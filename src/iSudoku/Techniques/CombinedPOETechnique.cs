@@ -69,27 +69,31 @@ namespace Syrobex.iSudoku.Techniques
 
                     if (unfListRef.Count != 0)
                     {
-                        bool r = ReduceUnfilledNumbersToCombinedCellSets(state, box, num, true);
+                        bool r = ReduceUnfilledNumbersToCombinedCellSets(state, box, num, true)
+                            && ProcessUnfilledNumbers
+                            (state, unfListRef, _blurryList, boxLower, boxUpper,
+                            PuzzleUnit.Box, num, message, doElimination, false);
 
                         if (!r)
                         {
-                            r = ReduceUnfilledNumbersToCombinedCellSets(state, box, num, false);
+                            // Rows that give no step leave the columns to try, on a fresh list.
+                            _blurryList.Clear();
+                            GetAllUnfilledNumbersInUnit(state, PuzzleUnit.Box, box, num, unfListRef);
+                            r = ReduceUnfilledNumbersToCombinedCellSets(state, box, num, false)
+                                && ProcessUnfilledNumbers
+                                (state, unfListRef, _blurryList, boxLower, boxUpper,
+                                PuzzleUnit.Box, num, message, doElimination, false);
 
                             if (!r)
                                 continue;
                         }
 
-                        if (ProcessUnfilledNumbers
-                            (state, unfListRef, _blurryList, boxLower, boxUpper,
-                            PuzzleUnit.Box, num, message, doElimination, false))
-                        {
-                            IDisposable listHandler = unfListRef as IDisposable;
+                        IDisposable listHandler = unfListRef as IDisposable;
 
-                            if (listHandler != null)
-                                listHandler.Dispose();
+                        if (listHandler != null)
+                            listHandler.Dispose();
 
-                            return true;
-                        }
+                        return true;
                     }
                 }
             }
@@ -340,6 +344,13 @@ namespace Syrobex.iSudoku.Techniques
         {
             List<uint> indexList = new List<uint>();
             IDisposable handler;
+            // Only the boxes that still have cells for the number take lines.
+            int boxCount = 0;
+            for (int x = 0; x < unfilledArray.Length; ++x)
+            {
+                if (unfilledArray[x] != null)
+                    ++boxCount;
+            }
 
             for (int x = 0; x < unfilledArray.Length; ++x)
             {
@@ -361,8 +372,8 @@ namespace Syrobex.iSudoku.Techniques
                             indexList.Add((uint)nextValue);
 
                         // When a row or column is found and its number is more than 
-                        // the length of unfilledArray, the array is not connected.
-                        if (indexList.Count > unfilledArray.Length)
+                        // the boxes in unfilledArray, the array is not connected.
+                        if (indexList.Count > boxCount)
                         {
                             handler = indexList as IDisposable;
 
