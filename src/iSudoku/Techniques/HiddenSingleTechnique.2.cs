@@ -91,8 +91,7 @@ namespace Syrobex.iSuDoKu.Techniques
                             message.affectedCells = changedCells;
                             message.value = value + 1;
                             message.additionalInfo = null;
-                            // With a message the count starts at 1 for the reported cell; the
-                            // increment below then makes it 2 when elimination follows.
+                            // With a message the count starts at 1 for the reported cell.
                             numberOfChanges = 1;
 
                             // Hint-only mode reports the step and leaves the candidates untouched.
@@ -105,7 +104,7 @@ namespace Syrobex.iSuDoKu.Techniques
                         // Clearing every bit and setting only this value leaves the cell with
                         // exactly one candidate.
                         possibleCandidates[index].Set(value, true);
-                        ++numberOfChanges;
+                        numberOfChanges = 1;
 
                         // Placing the value has to come before the peer elimination, which works
                         // from the cell just solved.
@@ -165,7 +164,7 @@ namespace Syrobex.iSuDoKu.Techniques
                         /* Unmark all other candidates */
                         possibleCandidates[index].SetAll(false);
                         possibleCandidates[index].Set(value, true);
-                        ++numberOfChanges;
+                        numberOfChanges = 1;
 
                         BeginnerTechnique.SetSoleCandidate(state, possibleCandidates, (uint) index);
 
@@ -223,7 +222,7 @@ namespace Syrobex.iSuDoKu.Techniques
                         /* Unmark all other candidates */
                         possibleCandidates[index].SetAll(false);
                         possibleCandidates[index].Set(value, true);
-                        ++numberOfChanges;
+                        numberOfChanges = 1;
 
                         BeginnerTechnique.SetSoleCandidate(state, possibleCandidates, (uint) index);
 
