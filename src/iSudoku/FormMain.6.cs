@@ -466,11 +466,14 @@ namespace Syrobex.iSudoku
                 Graphics graphics = Graphics.FromImage(bitmap);
                 Rectangle clientRectangle = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
                 Color white = Color.White;
-                graphics.FillRectangle(new SolidBrush(white), clientRectangle);
+                using (SolidBrush brush = new SolidBrush(white))
+                    graphics.FillRectangle(brush, clientRectangle);
                 this.pnlSudoku.DoPaint(graphics, false);
+                graphics.Dispose();
                 // Copies the source rectangle to (0, 0) of the result, so the cropped image starts
                 // at the puzzle's top-left corner.
-                Graphics.FromImage(image).DrawImage(bitmap, 0, 0, puzzleRectangle, GraphicsUnit.Pixel);
+                using (Graphics imageGraphics = Graphics.FromImage(image))
+                    imageGraphics.DrawImage(bitmap, 0, 0, puzzleRectangle, GraphicsUnit.Pixel);
                 return image;
             }
         }
@@ -506,7 +509,7 @@ namespace Syrobex.iSudoku
                         // The chosen folder is remembered for the next save, even if writing the
                         // file then fails.
                         Preferences.ImageSaveDirectory = Path.GetDirectoryName(dialog.FileName);
-                        Stream stream = dialog.OpenFile();
+                        using (Stream stream = dialog.OpenFile())
                         if (stream != null)
                         {
                             switch (dialog.FilterIndex)
