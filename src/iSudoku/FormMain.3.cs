@@ -952,7 +952,7 @@ namespace Syrobex.iSudoku
                     byte[] basicStr = null;
                     if (dlgOpenPuzzleFile.ShowDialog() == DialogResult.OK )
                     {
-                        Stream fileStream = dlgOpenPuzzleFile.OpenFile();
+                        using (Stream fileStream = dlgOpenPuzzleFile.OpenFile())
                         if (fileStream != null)
                         {
                             Preferences.LoadSaveDirectory = System.IO.Path.GetDirectoryName(dlgOpenPuzzleFile.FileName);
