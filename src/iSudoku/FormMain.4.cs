@@ -545,11 +545,11 @@ namespace Syrobex.iSudoku {
                 pnlSudoku.Invalidate();
                 _helped = true;
             }
-            _stepInfo.CandidatesAction = (byte)(Preferences.AutoUpdateCandidates ? 1 : 4);
+            _stepInfo.CandidatesAction = (byte)(Preferences.AutoUpdateCandidates ? CandidatesChanges.AutoUpdateCandidates : CandidatesChanges.UserSetCandidates);
             UpdateHintPanelText(HintType.UpdateCandidates);
             OnUpdateCandidatesSaveUndoRedoInfo();
             if (Preferences.AutoUpdateCandidates) {
-                _stepInfo.CandidatesAction = 2;
+                _stepInfo.CandidatesAction = (byte)CandidatesChanges.AutoSetCandidates;
             }
         }
 
@@ -598,11 +598,11 @@ namespace Syrobex.iSudoku {
                 // Unlimited: an .isd file rebuilds the board by replaying every step from the start.
                 _undoStack = new PuzzleStateStack(0);
             }
-            _stepInfo.CandidatesAction = (byte)(Preferences.AutoUpdateCandidates ? 1 : 4);
+            _stepInfo.CandidatesAction = (byte)(Preferences.AutoUpdateCandidates ? CandidatesChanges.AutoUpdateCandidates : CandidatesChanges.UserSetCandidates);
             CurrentPuzzleState state = new CurrentPuzzleState(pnlSudoku.CurrentPuzzle, pnlSudoku.PossibleCandidates, pnlHint.StatusText, null, _stepInfo);
             _undoStack.Push(state);
             if (Preferences.AutoUpdateCandidates) {
-                _stepInfo.CandidatesAction = 2;
+                _stepInfo.CandidatesAction = (byte)CandidatesChanges.AutoSetCandidates;
             }
             if (_redoStack != null) {
                 _redoStack.Clear();

@@ -45,19 +45,21 @@ namespace Syrobex.iSudoku
             }
             pnlSudoku.Invalidate();
             // Auto-update is switched back on only when the snapshot's CandidatesAction is exactly
-            // 2, 1 or 32. The checks compare the whole value, not single bits.
+            // AutoSetCandidates, AutoUpdateCandidates or ConvertedFromDirect. The checks compare
+            // the whole value, not single bits.
             Preferences.AutoUpdateCandidates =
-                state.StepInfo.CandidatesAction == 2 ||
-                state.StepInfo.CandidatesAction == 1 ||
-                state.StepInfo.CandidatesAction == 32;
+                state.StepInfo.CandidatesAction == (byte)CandidatesChanges.AutoSetCandidates ||
+                state.StepInfo.CandidatesAction == (byte)CandidatesChanges.AutoUpdateCandidates ||
+                state.StepInfo.CandidatesAction == (byte)CandidatesChanges.ConvertedFromDirect;
             OnCandidateStatusChanged();
         }
 
         /// <summary>
-        /// Derives the solving mode from the snapshot's step flags. A CandidatesAction bit of 16
-        /// means direct mode and 32 means candidates mode. A UserAction bit of 1 means direct mode
-        /// and 2 means candidates mode. The UserAction check runs second, so it wins when both
-        /// flags apply. The config button is refreshed only when the mode really changes.
+        /// Derives the solving mode from the snapshot's step flags. A CandidatesAction bit of
+        /// ConvertedFromCandidates means direct mode and ConvertedFromDirect means candidates mode.
+        /// A UserAction bit of DirectHint means direct mode and CandidatesHint means candidates
+        /// mode. The UserAction check runs second, so it wins when both flags apply. The config
+        /// button is refreshed only when the mode really changes.
         /// </summary>
         private void SetMode(CurrentPuzzleState state)
         {
@@ -66,7 +68,7 @@ namespace Syrobex.iSudoku
                 return;
             }
 
-            if ((state.StepInfo.CandidatesAction & 16) != 0)
+            if ((state.StepInfo.CandidatesAction & (byte)CandidatesChanges.ConvertedFromCandidates) != 0)
             {
                 if (Preferences.Mode != SolvingMode.DirectMode)
                 {
@@ -74,13 +76,13 @@ namespace Syrobex.iSudoku
                     OnSolvingModeSetConfigButton();
                 }
             }
-            else if ((state.StepInfo.CandidatesAction & 32) != 0 && Preferences.Mode != SolvingMode.CandidatesMode)
+            else if ((state.StepInfo.CandidatesAction & (byte)CandidatesChanges.ConvertedFromDirect) != 0 && Preferences.Mode != SolvingMode.CandidatesMode)
             {
                 Preferences.Mode = SolvingMode.CandidatesMode;
                 OnSolvingModeSetConfigButton();
             }
 
-            if ((state.StepInfo.UserAction & 1) != 0)
+            if ((state.StepInfo.UserAction & (byte)UserActions.DirectHint) != 0)
             {
                 if (Preferences.Mode != SolvingMode.DirectMode)
                 {
@@ -88,7 +90,7 @@ namespace Syrobex.iSudoku
                     OnSolvingModeSetConfigButton();
                 }
             }
-            else if ((state.StepInfo.UserAction & 2) != 0 && Preferences.Mode != SolvingMode.CandidatesMode)
+            else if ((state.StepInfo.UserAction & (byte)UserActions.CandidatesHint) != 0 && Preferences.Mode != SolvingMode.CandidatesMode)
             {
                 Preferences.Mode = SolvingMode.CandidatesMode;
                 OnSolvingModeSetConfigButton();
@@ -174,15 +176,15 @@ namespace Syrobex.iSudoku
                 return;
             }
 
-            // Records which mode the hint was asked in: UserAction 2 for candidates mode and 1 for
-            // direct mode. SetMode reads this back on undo or redo.
+            // Records which mode the hint was asked in: CandidatesHint for candidates mode and
+            // DirectHint for direct mode. SetMode reads this back on undo or redo.
             if (Preferences.Mode == SolvingMode.CandidatesMode)
             {
-                _stepInfo.UserAction = 2;
+                _stepInfo.UserAction = (byte)UserActions.CandidatesHint;
             }
             else if (Preferences.Mode == SolvingMode.DirectMode)
             {
-                _stepInfo.UserAction = 1;
+                _stepInfo.UserAction = (byte)UserActions.DirectHint;
             }
 
             SudokuMessage message = _message;
@@ -374,17 +376,17 @@ namespace Syrobex.iSudoku
                     {
                         text.AppendLine();
                         text.Append(ResourceHelper.InputCheckErrorText);
-                        _stepInfo.UserAction = 8;
+                        _stepInfo.UserAction = (byte)UserActions.EnterAll;
                     }
                     else
                     {
-                        _stepInfo.UserAction = 4;
+                        _stepInfo.UserAction = (byte)UserActions.EnterCurrent;
                     }
                 }
                 else if (changes == CandidateChanges.RemoveOne)
                 {
                     text.AppendFormat(ResourceHelper.RemoveActualNumberFormatText, MessageHelper.GetCellPos(pos, pnlSudoku.CurrentPuzzle), arrayNumbers[0]);
-                    _stepInfo.UserAction = 16;
+                    _stepInfo.UserAction = (byte)UserActions.RemoveCurrent;
                 }
                 // Other pen-mode changes leave the status text empty, yet a step is still pushed
                 // below.
@@ -398,17 +400,17 @@ namespace Syrobex.iSudoku
                     if (changes == CandidateChanges.AddOne)
                     {
                         text.AppendFormat(ResourceHelper.InputCandidateFormatText, MessageHelper.GetCellPos(pos, pnlSudoku.CurrentPuzzle), arrayNumbers[0]);
-                        _stepInfo.UserAction = 32;
+                        _stepInfo.UserAction = (byte)UserActions.EnterCandidate;
                     }
                     else if (changes == CandidateChanges.RemoveOne)
                     {
                         text.AppendFormat(ResourceHelper.RemoveCandidateFormatText, MessageHelper.GetCellPos(pos, pnlSudoku.CurrentPuzzle), arrayNumbers[0]);
-                        _stepInfo.UserAction = 64;
+                        _stepInfo.UserAction = (byte)UserActions.RemoveCandidate;
                     }
                     else if (changes == CandidateChanges.Changed)
                     {
                         text.AppendFormat(ResourceHelper.ChangeCandidatesFormatText, MessageHelper.GetCellPos(pos, pnlSudoku.CurrentPuzzle), arrayNumbers[0]);
-                        _stepInfo.UserAction = 128;
+                        _stepInfo.UserAction = (byte)UserActions.EnterMultiCandidates;
                     }
                 }
                 else if (count != 0)
@@ -427,12 +429,12 @@ namespace Syrobex.iSudoku
                     }
                     numbers.Append("}");
                     text.AppendFormat(ResourceHelper.ChangeCandidatesFormatText, MessageHelper.GetCellPos(pos, pnlSudoku.CurrentPuzzle), numbers.ToString());
-                    _stepInfo.UserAction = 128;
+                    _stepInfo.UserAction = (byte)UserActions.EnterMultiCandidates;
                 }
                 else
                 {
                     text.AppendFormat(ResourceHelper.RemoveAllCandidatesFormatText, MessageHelper.GetCellPos(pos, pnlSudoku.CurrentPuzzle));
-                    _stepInfo.UserAction = 128;
+                    _stepInfo.UserAction = (byte)UserActions.EnterMultiCandidates;
                 }
             }
 
@@ -518,9 +520,10 @@ namespace Syrobex.iSudoku
             {
                 Preferences.AutoUpdateCandidates = true;
                 OnCandidateStatusChanged();
-                // 32 is set before the save so that the snapshot carries it. SetMode maps it back
-                // to candidates mode, and OnUndoAndRedo maps it back to auto-update on.
-                _stepInfo.CandidatesAction = 32;
+                // ConvertedFromDirect is set before the save so that the snapshot carries it.
+                // SetMode maps it back to candidates mode, and OnUndoAndRedo maps it back to
+                // auto-update on.
+                _stepInfo.CandidatesAction = (byte)CandidatesChanges.ConvertedFromDirect;
                 if (UpdateAllCandidates())
                 {
                     pnlSudoku.Invalidate();
@@ -528,9 +531,9 @@ namespace Syrobex.iSudoku
                     OnUpdateCandidatesSaveUndoRedoInfo();
                 }
             }
-            // After any save, CandidatesAction is left at 2 for the steps that follow. This
-            // happens even when autoUpdate is false.
-            _stepInfo.CandidatesAction = 2;
+            // After any save, CandidatesAction is left at AutoSetCandidates for the steps that
+            // follow. This happens even when autoUpdate is false.
+            _stepInfo.CandidatesAction = (byte)CandidatesChanges.AutoSetCandidates;
         }
 
         /// <summary>
@@ -551,12 +554,12 @@ namespace Syrobex.iSudoku
                 {
                     pnlSudoku.Invalidate();
                     _helped = true;
-                    // 16 goes into the saved snapshot, so undo or redo of this step returns to
-                    // direct mode. Afterwards the value becomes 4.
-                    _stepInfo.CandidatesAction = 16;
+                    // ConvertedFromCandidates goes into the saved snapshot, so undo or redo of this
+                    // step returns to direct mode. Afterwards the value becomes UserSetCandidates.
+                    _stepInfo.CandidatesAction = (byte)CandidatesChanges.ConvertedFromCandidates;
                     OnClearAllCandidatesSaveUndoRedoInfo();
                 }
-                _stepInfo.CandidatesAction = 4;
+                _stepInfo.CandidatesAction = (byte)CandidatesChanges.UserSetCandidates;
             }
         }
 
