@@ -551,9 +551,8 @@ namespace Syrobex.iSudoku
             if ((newStepInfo.CandidatesAction & (byte)(CandidatesChanges.AutoUpdateCandidates)) != 0)
             {
                 Preferences.AutoUpdateCandidates = true;
-                SudokuPanel newPanel = this.pnlSudoku;
-                FastBitArray[] possibleCandidatesCollection = newPanel.PossibleCandidates;
-                Solver.UpdateCurrentPossibleCandidates(newPanel.CurrentPuzzle,
+                FastBitArray[] possibleCandidatesCollection = this.pnlSudoku.PossibleCandidates;
+                Solver.UpdateCurrentPossibleCandidates(this.pnlSudoku.CurrentPuzzle,
                     ref possibleCandidatesCollection);
             }
             else if ((newStepInfo.CandidatesAction & (byte)(CandidatesChanges.UserSetCandidates)) != 0)
@@ -702,9 +701,8 @@ namespace Syrobex.iSudoku
                         this.pnlSudoku.PossibleCandidates[_stepInfo.Position].SetAll(false);
                         if (Preferences.AutoUpdateCandidates)
                         {
-                            SudokuPanel newPanel = this.pnlSudoku;
-                            FastBitArray[] possibleCandidatesCollection = newPanel.PossibleCandidates;
-                            Solver.UpdateCurrentPossibleCandidates(newPanel.CurrentPuzzle,
+                            FastBitArray[] possibleCandidatesCollection = this.pnlSudoku.PossibleCandidates;
+                            Solver.UpdateCurrentPossibleCandidates(this.pnlSudoku.CurrentPuzzle,
                                 ref possibleCandidatesCollection);
                         }
                         this.pnlSudoku_PuzzleChanged(numbers, newStepInfo.Position, CandidateChanges.AddOne, false);
@@ -717,9 +715,8 @@ namespace Syrobex.iSudoku
                         this.pnlSudoku.PossibleCandidates[_stepInfo.Position].SetAll(false);
                         if (Preferences.AutoUpdateCandidates)
                         {
-                            SudokuPanel newPanel = this.pnlSudoku;
-                            FastBitArray[] possibleCandidatesCollection = newPanel.PossibleCandidates;
-                            Solver.UpdateCurrentPossibleCandidates(newPanel.CurrentPuzzle,
+                            FastBitArray[] possibleCandidatesCollection = this.pnlSudoku.PossibleCandidates;
+                            Solver.UpdateCurrentPossibleCandidates(this.pnlSudoku.CurrentPuzzle,
                                 ref possibleCandidatesCollection);
                         }
                         this.pnlSudoku_PuzzleChanged(numbers, newStepInfo.Position, CandidateChanges.AddOne, true);
@@ -732,9 +729,8 @@ namespace Syrobex.iSudoku
                         this.pnlSudoku.PossibleCandidates[_stepInfo.Position].SetAll(false);
                         if (Preferences.AutoUpdateCandidates)
                         {
-                            SudokuPanel newPanel = this.pnlSudoku;
-                            FastBitArray[] possibleCandidatesCollection = newPanel.PossibleCandidates;
-                            Solver.UpdateCurrentPossibleCandidates(newPanel.CurrentPuzzle,
+                            FastBitArray[] possibleCandidatesCollection = this.pnlSudoku.PossibleCandidates;
+                            Solver.UpdateCurrentPossibleCandidates(this.pnlSudoku.CurrentPuzzle,
                                 ref possibleCandidatesCollection);
                         }
                         this.pnlSudoku_PuzzleChanged(numbers, newStepInfo.Position, CandidateChanges.RemoveOne, false);

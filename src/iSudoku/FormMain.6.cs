@@ -106,7 +106,6 @@ namespace Syrobex.iSudoku
         /// </summary>
         private void miToolsClearAllCandidates_Click(object sender, EventArgs e)
         {
-            SudokuPanel pnlSudoku = this.pnlSudoku;
             if (pnlSudoku.PossibleCandidates != null)
             {
                 int i = 0;
@@ -336,7 +335,6 @@ namespace Syrobex.iSudoku
         /// </summary>
         private void contextMenuStrip1_Opening(object sender, CancelEventArgs e)
         {
-            SudokuPanel pnlSudoku = this.pnlSudoku;
             if (!pnlSudoku.MenuCanOpen)
             {
                 e.Cancel = true;
@@ -433,7 +431,6 @@ namespace Syrobex.iSudoku
             // when the puzzle is loaded.
             if (possibleCandidates != null)
             {
-                SudokuPanel pnlSudoku = this.pnlSudoku;
                 if (pnlSudoku.PossibleCandidates != null)
                 {
                     pnlSudoku.PossibleCandidates = possibleCandidates;
@@ -465,8 +462,7 @@ namespace Syrobex.iSudoku
                 Bitmap image = new Bitmap(puzzleRectangle.Width, puzzleRectangle.Height);
                 Graphics graphics = Graphics.FromImage(bitmap);
                 Rectangle clientRectangle = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
-                Color white = Color.White;
-                using (SolidBrush brush = new SolidBrush(white))
+                using (SolidBrush brush = new SolidBrush(Color.White))
                     graphics.FillRectangle(brush, clientRectangle);
                 this.pnlSudoku.DoPaint(graphics, false);
                 graphics.Dispose();
