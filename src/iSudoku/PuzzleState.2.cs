@@ -10,7 +10,7 @@ public class PuzzleState : ICloneable, IEnumerable, IDisposable
 {
 	protected readonly byte _puzzleSize;
 
-	protected readonly r _boxSize;
+	protected readonly BoxDimension _boxSize;
 
 	protected SuDoKuByte[] _solutions;
 
@@ -59,7 +59,7 @@ public class PuzzleState : ICloneable, IEnumerable, IDisposable
 				_puzzleSize = puzzleSize;
 				// The table was filled with int keys, so the size is cast to int. A boxed byte
 				// would not match a boxed int key and the lookup would return null.
-				_boxSize = (r)allPossibleBoxSizes[(int)puzzleSize];
+				_boxSize = (BoxDimension)allPossibleBoxSizes[(int)puzzleSize];
 				_cellNumber = (byte)(_puzzleSize * _puzzleSize);
 				_solutions = new SuDoKuByte[_cellNumber];
 				// The box table is static and shared by all instances. It is rebuilt only when the
@@ -114,22 +114,22 @@ public class PuzzleState : ICloneable, IEnumerable, IDisposable
 		if (allPossibleBoxSizes == null)
 		{
 			allPossibleBoxSizes = new Hashtable(6);
-			r size4 = new r(2, 2);
+			BoxDimension size4 = new BoxDimension(2, 2);
 			allPossibleBoxSizes[4] = size4;
-			r size6 = new r(3, 2);
+			BoxDimension size6 = new BoxDimension(3, 2);
 			allPossibleBoxSizes[6] = size6;
-			r size9 = new r(3, 3);
+			BoxDimension size9 = new BoxDimension(3, 3);
 			allPossibleBoxSizes[9] = size9;
-			r size12 = new r(4, 3);
+			BoxDimension size12 = new BoxDimension(4, 3);
 			allPossibleBoxSizes[12] = size12;
-			r size16 = new r(4, 4);
+			BoxDimension size16 = new BoxDimension(4, 4);
 			allPossibleBoxSizes[16] = size16;
 		}
 	}
 
 	public byte PuzzleSize => _puzzleSize;
 
-	public r BoxSize => _boxSize;
+	public BoxDimension BoxSize => _boxSize;
 
 	public PuzzleDifficulty Difficulty
 	{
@@ -464,10 +464,8 @@ public class PuzzleState : ICloneable, IEnumerable, IDisposable
 
 	public byte GetBoxNumber(Point pt)
 	{
-		r boxSize = _boxSize;
-		r boxSize2 = _boxSize;
-		int rowOffset = pt.Y / boxSize2.Height * boxNumberInRow;
-		return (byte)(pt.X / boxSize.Width + rowOffset);
+		int rowOffset = pt.Y / _boxSize.Height * boxNumberInRow;
+		return (byte)(pt.X / _boxSize.Width + rowOffset);
 	}
 
 	public void GetBoxMinMaxPoint(int box, ref Point minPoint, ref Point maxPoint)
