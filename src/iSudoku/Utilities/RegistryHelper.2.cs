@@ -21,7 +21,7 @@ namespace Syrobex.iSuDoKu.Utilities
         /// </summary>
         public static bool ReadPreferences()
         {
-            string NULL = null;
+            string value = null;
             RegistryKey mainSubKey = null;
             
             //read General 
@@ -42,10 +42,10 @@ namespace Syrobex.iSuDoKu.Utilities
                     {
                         #region PuzzleDifficulty
                         // PuzzleDifficulty
-                        NULL = (string)(generalSubKey.GetValue("Difficulty"));
-                        if (NULL != null)
+                        value = (string)(generalSubKey.GetValue("Difficulty"));
+                        if (value != null)
                         {
-                            int difficulty = int.Parse(NULL);
+                            int difficulty = int.Parse(value);
                             // Values outside 0..4 fall back to Medium rather than being cast to an
                             // undefined enum member.
                             if (difficulty < 0 || difficulty > 4)
@@ -59,66 +59,66 @@ namespace Syrobex.iSuDoKu.Utilities
 
                             // WindowWidth
                             Size size = new Size();
-                            NULL = (string)(generalSubKey.GetValue("Width"));
-                            if (NULL != null)
+                            value = (string)(generalSubKey.GetValue("Width"));
+                            if (value != null)
                             {
-                                size.Width = int.Parse(NULL);
+                                size.Width = int.Parse(value);
 
                                 // WindowHeight
-                                NULL = (string)(generalSubKey.GetValue("Height"));
-                                if (NULL != null)
+                                value = (string)(generalSubKey.GetValue("Height"));
+                                if (value != null)
                                 {
-                                    size.Height = int.Parse(NULL);
+                                    size.Height = int.Parse(value);
 
                                     Preferences.WindowSize = size;
 
                                     // Left Position
                                     Point pos = new Point();
-                                    NULL = (string)(generalSubKey.GetValue("PosX"));
-                                    if (NULL != null)
+                                    value = (string)(generalSubKey.GetValue("PosX"));
+                                    if (value != null)
                                     {
-                                        pos.X = int.Parse(NULL);
+                                        pos.X = int.Parse(value);
 
                                         // Top Position
-                                        NULL = (string)(generalSubKey.GetValue("PosY"));
-                                        if (NULL != null)
+                                        value = (string)(generalSubKey.GetValue("PosY"));
+                                        if (value != null)
                                         {
-                                            pos.Y = int.Parse(NULL);
+                                            pos.Y = int.Parse(value);
 
                                             Preferences.WindowPos = pos;
 
                                             // Windows State
-                                            NULL = (string)(generalSubKey.GetValue("WindowState"));
-                                            if (NULL != null)
+                                            value = (string)(generalSubKey.GetValue("WindowState"));
+                                            if (value != null)
                                             {
                                                 // Only the exact names Normal and Maximized are
                                                 // recognised. Any other stored text, such as
                                                 // Minimized, leaves WindowState unchanged.
-                                                if (NULL.CompareTo(FormWindowState.Normal.ToString()) == 0)
+                                                if (value.CompareTo(FormWindowState.Normal.ToString()) == 0)
                                                 {
                                                     Preferences.WindowState = FormWindowState.Normal;
                                                 }
-                                                else if (NULL.CompareTo(FormWindowState.Maximized.ToString()) == 0)
+                                                else if (value.CompareTo(FormWindowState.Maximized.ToString()) == 0)
                                                 {
                                                     Preferences.WindowState = FormWindowState.Maximized;
                                                 }
 
                                                 // Language
-                                                NULL = (string)(generalSubKey.GetValue("Language"));
-                                                if (NULL != null)
+                                                value = (string)(generalSubKey.GetValue("Language"));
+                                                if (value != null)
                                                 {
                                                     // Matching ignores case. Any code other than ENU,
                                                     // CHS or CHT, including "UNKNOWN" as written by
                                                     // WritePreferences, maps to LanguageName.Unknown.
-                                                    if (string.Compare(NULL, "ENU", true) == 0)
+                                                    if (string.Compare(value, "ENU", true) == 0)
                                                     {
                                                         Preferences.Language = LanguageName.English;
                                                     }
-                                                    else if (string.Compare(NULL, "CHS", true) == 0)
+                                                    else if (string.Compare(value, "CHS", true) == 0)
                                                     {
                                                         Preferences.Language = LanguageName.SimplifiedChinese;
                                                     }
-                                                    else if (string.Compare(NULL, "CHT", true) == 0)
+                                                    else if (string.Compare(value, "CHT", true) == 0)
                                                     {
                                                         Preferences.Language = LanguageName.TraditionalChinese;
                                                     }
@@ -128,10 +128,10 @@ namespace Syrobex.iSuDoKu.Utilities
                                                     }
 
                                                     // PuzzleDifficulty
-                                                    NULL = (string)(generalSubKey.GetValue("Difficulty"));
-                                                    if (NULL != null)
+                                                    value = (string)(generalSubKey.GetValue("Difficulty"));
+                                                    if (value != null)
                                                     {
-                                                        int _Difficulty = int.Parse(NULL);
+                                                        int _Difficulty = int.Parse(value);
                                                         if (_Difficulty < 0 || _Difficulty > 4)
                                                         {
                                                             Preferences.PuzzleDifficulty = PuzzleDifficulty.Medium;
@@ -142,29 +142,29 @@ namespace Syrobex.iSuDoKu.Utilities
                                                         }
 
                                                         // Solving mode
-                                                        NULL = (string)(generalSubKey.GetValue("SolvingMode"));
-                                                        if (NULL != null)
+                                                        value = (string)(generalSubKey.GetValue("SolvingMode"));
+                                                        if (value != null)
                                                         {
-                                                            Preferences.Mode = (SolvingMode)int.Parse(NULL);
+                                                            Preferences.Mode = (SolvingMode)int.Parse(value);
                                                         }
 
                                                         // Option tab
-                                                        NULL = (string)(generalSubKey.GetValue("OptionsTabIndex"));
-                                                        if (NULL != null)
+                                                        value = (string)(generalSubKey.GetValue("OptionsTabIndex"));
+                                                        if (value != null)
                                                         {
-                                                            Preferences.OptionsTabIndex = int.Parse(NULL);
+                                                            Preferences.OptionsTabIndex = int.Parse(value);
 
                                                             // Load/Save path
-                                                            NULL = (string)(generalSubKey.GetValue("LoadSaveDirectory"));
-                                                            if (NULL != null)
+                                                            value = (string)(generalSubKey.GetValue("LoadSaveDirectory"));
+                                                            if (value != null)
                                                             {
-                                                                Preferences.LoadSaveDirectory = NULL;
+                                                                Preferences.LoadSaveDirectory = value;
 
                                                                 // Image save path
-                                                                NULL = (string)(generalSubKey.GetValue("ImageSaveDirectory"));
-                                                                if (NULL != null)
+                                                                value = (string)(generalSubKey.GetValue("ImageSaveDirectory"));
+                                                                if (value != null)
                                                                 {
-                                                                    Preferences.ImageSaveDirectory = NULL;
+                                                                    Preferences.ImageSaveDirectory = value;
 
                                                                     // close sub key
                                                                     generalSubKey.Close();
@@ -270,26 +270,26 @@ namespace Syrobex.iSuDoKu.Utilities
                 if (methodSubKey != null)
                 {
                     #region AutoUpdateCandidates
-                    NULL = (string)(methodSubKey.GetValue("AutoUpdateCandidates"));
-                    if (NULL != null)
+                    value = (string)(methodSubKey.GetValue("AutoUpdateCandidates"));
+                    if (value != null)
                     {
                         // Flags are stored as text. Only "yes", in any case, gives true; "no" or
                         // any other text gives false.
-                        bool isAutoUpdateCandidates = (string.Compare(NULL, "yes", true) == 0);
+                        bool isAutoUpdateCandidates = (string.Compare(value, "yes", true) == 0);
                         Preferences.AutoUpdateCandidates = isAutoUpdateCandidates;
 
                         // OnDModeClearCandidates
-                        NULL = (string)(methodSubKey.GetValue("OnDModeClearCandidates"));
-                        if (NULL != null)
+                        value = (string)(methodSubKey.GetValue("OnDModeClearCandidates"));
+                        if (value != null)
                         {
-                            bool isOnDModeClearCandidates = (string.Compare(NULL, "yes", true) == 0);
+                            bool isOnDModeClearCandidates = (string.Compare(value, "yes", true) == 0);
                             Preferences.DirectMethodClear = isOnDModeClearCandidates;
 
                             // OnCModeShowCandidates
-                            NULL = (string)(methodSubKey.GetValue("OnCModeShowCandidates"));
-                            if (NULL != null)
+                            value = (string)(methodSubKey.GetValue("OnCModeShowCandidates"));
+                            if (value != null)
                             {
-                                bool isOnCModeShowCandidates = (string.Compare(NULL, "yes", true) == 0);
+                                bool isOnCModeShowCandidates = (string.Compare(value, "yes", true) == 0);
                                 Preferences.CandidatesMethodShow = isOnCModeShowCandidates;
 
                                 methodSubKey.Close();
@@ -345,24 +345,24 @@ namespace Syrobex.iSuDoKu.Utilities
                 if (inputSubKey != null)
                 {
                     #region RightButtonForCandidates
-                    NULL = (string)(inputSubKey.GetValue("RightClickForCandidates"));
-                    if (NULL != null)
+                    value = (string)(inputSubKey.GetValue("RightClickForCandidates"));
+                    if (value != null)
                     {
-                        bool isRightButtonForCandidates = (string.Compare(NULL, "yes", true) == 0);
+                        bool isRightButtonForCandidates = (string.Compare(value, "yes", true) == 0);
                         Preferences.RightButtonForPencil = isRightButtonForCandidates;
 
                         // AllowKeyboard
-                        NULL = (string)(inputSubKey.GetValue("AllowKeyboard"));
-                        if (NULL != null)
+                        value = (string)(inputSubKey.GetValue("AllowKeyboard"));
+                        if (value != null)
                         {
-                            bool isAllowKeyboard = (string.Compare(NULL, "yes", true) == 0);
+                            bool isAllowKeyboard = (string.Compare(value, "yes", true) == 0);
                             Preferences.AllowKeyboardInput = isAllowKeyboard;
 
                             // Dialerpad Type
-                            NULL = (string)(inputSubKey.GetValue("DialerPadType"));
-                            if (NULL != null)
+                            value = (string)(inputSubKey.GetValue("DialerPadType"));
+                            if (value != null)
                             {
-                                int dialerPadType = int.Parse(NULL);
+                                int dialerPadType = int.Parse(value);
                                 // Only 0..2 are cast to DialerType; anything else becomes None.
                                 if (dialerPadType >= 0 && dialerPadType <= 2)
                                 {
@@ -374,17 +374,17 @@ namespace Syrobex.iSuDoKu.Utilities
                                 }
 
                                 // Use Dialer Animation
-                                NULL = (string)(inputSubKey.GetValue("UseDialerAnimation"));
-                                if (NULL != null)
+                                value = (string)(inputSubKey.GetValue("UseDialerAnimation"));
+                                if (value != null)
                                 {
-                                    bool isUseDialerAnimation = (string.Compare(NULL, "yes", true) == 0);
+                                    bool isUseDialerAnimation = (string.Compare(value, "yes", true) == 0);
                                     Preferences.UseDialerAnimation = isUseDialerAnimation;
 
                                     // Dialer Animation Type
-                                    NULL = (string)(inputSubKey.GetValue("DialerAnimationType"));
-                                    if (NULL != null)
+                                    value = (string)(inputSubKey.GetValue("DialerAnimationType"));
+                                    if (value != null)
                                     {
-                                        int dialerAnimType = int.Parse(NULL);
+                                        int dialerAnimType = int.Parse(value);
                                         // Values outside 0..2 become Spiral.
                                         if (dialerAnimType >= 0 &&
                                             dialerAnimType <= 2)
@@ -397,10 +397,10 @@ namespace Syrobex.iSuDoKu.Utilities
                                         }
 
                                         // Dialer AllowMultiInput
-                                        NULL = (string)(inputSubKey.GetValue("DialerAllowMultiInput"));
-                                        if (NULL != null)
+                                        value = (string)(inputSubKey.GetValue("DialerAllowMultiInput"));
+                                        if (value != null)
                                         {
-                                            bool isAlloweMultiInputDialer = (string.Compare(NULL, "yes", true) == 0);
+                                            bool isAlloweMultiInputDialer = (string.Compare(value, "yes", true) == 0);
                                             Preferences.AllowMultiInputDialer = isAlloweMultiInputDialer;
 
                                             inputSubKey.Close();
@@ -471,38 +471,38 @@ namespace Syrobex.iSuDoKu.Utilities
                 if (displaySubKey != null)
                 {
                     #region Row and column cross units highlight
-                    NULL = (string)(displaySubKey.GetValue("HighlightRowAndColumn"));
-                    if (NULL != null)
+                    value = (string)(displaySubKey.GetValue("HighlightRowAndColumn"));
+                    if (value != null)
                     {
-                        bool isShowCrossUnits = (string.Compare(NULL, "yes", true) == 0);
+                        bool isShowCrossUnits = (string.Compare(value, "yes", true) == 0);
                         Preferences.ShowCrossUnits = isShowCrossUnits;
 
                         // highlight cell when mouse move
-                        NULL = (string)(displaySubKey.GetValue("HighlightCell"));
-                        if (NULL != null)
+                        value = (string)(displaySubKey.GetValue("HighlightCell"));
+                        if (value != null)
                         {
-                            bool isShowCellOnMouseMove = (string.Compare(NULL, "yes", true) == 0);
+                            bool isShowCellOnMouseMove = (string.Compare(value, "yes", true) == 0);
                             Preferences.ShowCellOnMouseMove = isShowCellOnMouseMove;
 
                             // show error input
-                            NULL = (string)(displaySubKey.GetValue("WarnOnError"));
-                            if (NULL != null)
+                            value = (string)(displaySubKey.GetValue("WarnOnError"));
+                            if (value != null)
                             {
-                                bool isShowErrorInput = (string.Compare(NULL, "yes", true) == 0);
+                                bool isShowErrorInput = (string.Compare(value, "yes", true) == 0);
                                 Preferences.ShowErrorInput = isShowErrorInput;
 
                                 // filter on value
-                                NULL = (string)(displaySubKey.GetValue("FilterOnValue"));
-                                if (NULL != null)
+                                value = (string)(displaySubKey.GetValue("FilterOnValue"));
+                                if (value != null)
                                 {
-                                    bool isValueFilter = (string.Compare(NULL, "yes", true) == 0);
+                                    bool isValueFilter = (string.Compare(value, "yes", true) == 0);
                                     Preferences.ValueFilter = isValueFilter;
 
                                     // filter on candidates
-                                    NULL = (string)(displaySubKey.GetValue("FilterOnCandidates"));
-                                    if (NULL != null)
+                                    value = (string)(displaySubKey.GetValue("FilterOnCandidates"));
+                                    if (value != null)
                                     {
-                                        bool isCandidatesFilter = (string.Compare(NULL, "yes", true) == 0);
+                                        bool isCandidatesFilter = (string.Compare(value, "yes", true) == 0);
                                         Preferences.CandidatesFilter = isCandidatesFilter;
 
                                         displaySubKey.Close();
@@ -568,30 +568,30 @@ namespace Syrobex.iSuDoKu.Utilities
                 if (messagesSubKey != null)
                 {
                     #region Solve All
-                    NULL = (string)(messagesSubKey.GetValue("OnSolveAll"));
-                    if (NULL != null)
+                    value = (string)(messagesSubKey.GetValue("OnSolveAll"));
+                    if (value != null)
                     {
-                        bool isMsgSolveAll = (string.Compare(NULL, "yes", true) == 0);
+                        bool isMsgSolveAll = (string.Compare(value, "yes", true) == 0);
                         Preferences.MsgSolveAll = isMsgSolveAll;
 
                         // Clear All Candidates
-                        NULL = (string)(messagesSubKey.GetValue("OnClearAllCandidates"));
-                        if (NULL != null)
+                        value = (string)(messagesSubKey.GetValue("OnClearAllCandidates"));
+                        if (value != null)
                         {
-                            bool isMsgClearAllCandidates = (string.Compare(NULL, "yes", true) == 0);
+                            bool isMsgClearAllCandidates = (string.Compare(value, "yes", true) == 0);
                             Preferences.MsgClearAllCandidates = isMsgClearAllCandidates;
 
                             // Exit
-                            NULL = (string)(messagesSubKey.GetValue("OnExit"));
-                            if (NULL != null)
+                            value = (string)(messagesSubKey.GetValue("OnExit"));
+                            if (value != null)
                             {
-                                bool isMsgExit = (string.Compare(NULL, "yes", true) == 0);
+                                bool isMsgExit = (string.Compare(value, "yes", true) == 0);
                                 Preferences.MsgExit = isMsgExit;
 
-                                NULL = (string)(messagesSubKey.GetValue("ShowTooltips"));
-                                if (NULL != null)
+                                value = (string)(messagesSubKey.GetValue("ShowTooltips"));
+                                if (value != null)
                                 {
-                                    bool isMsgShowTooltips = (string.Compare(NULL, "yes", true) == 0);
+                                    bool isMsgShowTooltips = (string.Compare(value, "yes", true) == 0);
                                     Preferences.ShowTooltips = isMsgShowTooltips;
 
                                     messagesSubKey.Close();
@@ -652,10 +652,10 @@ namespace Syrobex.iSuDoKu.Utilities
                 if (fileSubKey != null)
                 {
                     #region FileSaveFormat
-                    NULL = (string)(fileSubKey.GetValue("FileSaveFormat"));
-                    if (NULL != null)
+                    value = (string)(fileSubKey.GetValue("FileSaveFormat"));
+                    if (value != null)
                     {
-                        int formatType = int.Parse(NULL);
+                        int formatType = int.Parse(value);
                         // Out-of-range formats are reset to 0 before the cast, so FileSaveFormat
                         // always holds a value in 0..4.
                         if (formatType < 0 || formatType > 4)
@@ -666,17 +666,17 @@ namespace Syrobex.iSuDoKu.Utilities
                         Preferences.FileSaveFormat = (PuzzleFormat)formatType;
 
                         // Save
-                        NULL = (string)(fileSubKey.GetValue("FileSaveOrigPuzzle"));
-                        if (NULL != null)
+                        value = (string)(fileSubKey.GetValue("FileSaveOrigPuzzle"));
+                        if (value != null)
                         {
-                            bool isSaveOrigPuzzle = (string.Compare(NULL, "yes", true) == 0);
+                            bool isSaveOrigPuzzle = (string.Compare(value, "yes", true) == 0);
                             Preferences.FileSaveOrigPuzzleOnly = isSaveOrigPuzzle;
 
                             // Save Image with indices
-                            NULL = (string)(fileSubKey.GetValue("FileSaveImageWithIndices"));
-                            if (NULL != null)
+                            value = (string)(fileSubKey.GetValue("FileSaveImageWithIndices"));
+                            if (value != null)
                             {
-                                bool isSaveImageWithIndices = (string.Compare(NULL, "yes", true) == 0);
+                                bool isSaveImageWithIndices = (string.Compare(value, "yes", true) == 0);
                                 Preferences.FileSaveImageWithIndices = isSaveImageWithIndices;
 
                                 fileSubKey.Close();
@@ -732,10 +732,10 @@ namespace Syrobex.iSuDoKu.Utilities
                 if (clipboardSubKey != null)
                 {
                     #region CopyFormat
-                    NULL = (string)(clipboardSubKey.GetValue("CopyFormat"));
-                    if (NULL != null)
+                    value = (string)(clipboardSubKey.GetValue("CopyFormat"));
+                    if (value != null)
                     {
-                        int formatType = int.Parse(NULL);
+                        int formatType = int.Parse(value);
                         // Same 0..4 clamp as the file format, so the clipboard and file formats
                         // share one valid range.
                         if (formatType < 0 || formatType > 4)
@@ -746,24 +746,24 @@ namespace Syrobex.iSuDoKu.Utilities
                         Preferences.CopyFormat = (PuzzleFormat)formatType;
 
                         // Copy
-                        NULL = (string)(clipboardSubKey.GetValue("CopyOrigPuzzle"));
-                        if (NULL != null)
+                        value = (string)(clipboardSubKey.GetValue("CopyOrigPuzzle"));
+                        if (value != null)
                         {
-                            bool isCopyOrigPuzzle = (string.Compare(NULL, "yes", true) == 0);
+                            bool isCopyOrigPuzzle = (string.Compare(value, "yes", true) == 0);
                             Preferences.CopyOrigPuzzleOnly = isCopyOrigPuzzle;
 
                             // Copy Image with indices
-                            NULL = (string)(clipboardSubKey.GetValue("CopyImageWithIndices"));
-                            if (NULL != null)
+                            value = (string)(clipboardSubKey.GetValue("CopyImageWithIndices"));
+                            if (value != null)
                             {
-                                bool isCopyImageWithIndices = (string.Compare(NULL, "yes", true) == 0);
+                                bool isCopyImageWithIndices = (string.Compare(value, "yes", true) == 0);
                                 Preferences.CopyImageWithIndices = isCopyImageWithIndices;
 
                                 // Sync Copy & File Settings
-                                NULL = (string)(clipboardSubKey.GetValue("SyncCopyWithFileSettings"));
-                                if (NULL != null)
+                                value = (string)(clipboardSubKey.GetValue("SyncCopyWithFileSettings"));
+                                if (value != null)
                                 {
-                                    bool isSyncCopyWithFile = (string.Compare(NULL, "yes", true) == 0);
+                                    bool isSyncCopyWithFile = (string.Compare(value, "yes", true) == 0);
                                     Preferences.SynchronizeCopyWithFileSettings = isSyncCopyWithFile;
 
                                     clipboardSubKey.Close();
