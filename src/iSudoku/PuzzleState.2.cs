@@ -24,7 +24,7 @@ public class PuzzleState : ICloneable, IEnumerable, IDisposable
 
 	protected bool _raiseStateChangedEvent;
 
-	protected byte _cellNumber;
+	protected int _cellNumber;
 
 	public static Hashtable allPossibleBoxSizes;
 
@@ -60,7 +60,7 @@ public class PuzzleState : ICloneable, IEnumerable, IDisposable
 				// The table was filled with int keys, so the size is cast to int. A boxed byte
 				// would not match a boxed int key and the lookup would return null.
 				_boxSize = (BoxDimension)allPossibleBoxSizes[(int)puzzleSize];
-				_cellNumber = (byte)(_puzzleSize * _puzzleSize);
+				_cellNumber = _puzzleSize * _puzzleSize;
 				_solutions = new SuDoKuByte[_cellNumber];
 				// The box table is static and shared by all instances. It is rebuilt only when the
 				// cell count differs from the last grid built, so grids of different sizes in use
@@ -191,7 +191,7 @@ public class PuzzleState : ICloneable, IEnumerable, IDisposable
 		}
 	}
 
-	public byte CellNumber => _cellNumber;
+	public int CellNumber => _cellNumber;
 
 	public SuDoKuByte this[int index]
 	{
@@ -347,7 +347,7 @@ public class PuzzleState : ICloneable, IEnumerable, IDisposable
 			{
 				return false;
 			}
-			byte cellNumber = _cellNumber;
+			int cellNumber = _cellNumber;
 			for (int i = 0; i < cellNumber; i++)
 			{
 				if (solutions[i].HasValue)
@@ -364,7 +364,7 @@ public class PuzzleState : ICloneable, IEnumerable, IDisposable
 		[return: MarshalAs(UnmanagedType.U1)]
 		get
 		{
-			byte cellNumber = _cellNumber;
+			int cellNumber = _cellNumber;
 			for (int i = 0; i < cellNumber; i++)
 			{
 				if (!_solutions[i].HasValue)
@@ -635,7 +635,7 @@ public class PuzzleState : ICloneable, IEnumerable, IDisposable
 			// rules, and no conflict list is collected.
 			if (pt == new Point(-1, -1))
 			{
-				byte cellNumber = state._cellNumber;
+				int cellNumber = state._cellNumber;
 				for (int i = 0; i < cellNumber; i++)
 				{
 					if (state._solutions[i].HasValue && !ValidatePuzzle(state, OnPosCalcPoint(state._puzzleSize, (uint)i), null))
@@ -653,7 +653,7 @@ public class PuzzleState : ICloneable, IEnumerable, IDisposable
 			// solution's value at that point, empty included.
 			return solution[pt] == state[pt];
 		}
-		byte cellNumber2 = state._cellNumber;
+		int cellNumber2 = state._cellNumber;
 		for (int j = 0; j < cellNumber2; j++)
 		{
 			SuDoKuByte suDoKuByte = state._solutions[j];

@@ -73,7 +73,7 @@ namespace Syrobex.iSudoku
         /// set, and clones do not copy it.
         /// </summary>
         protected bool _raiseStateChangedEvent;
-        protected byte _cellNumber = 0;
+        protected int _cellNumber = 0;
         #endregion
 
         #region Constructors
@@ -114,7 +114,7 @@ namespace Syrobex.iSudoku
             // The key is cast to int because the table was filled with int keys; a boxed byte
             // would not equal a boxed int, so the lookup would miss.
             _boxSize = (BoxDimension)allPossibleBoxSizes[(int)puzzleSize];
-            _cellNumber = (byte)(_puzzleSize * _puzzleSize);
+            _cellNumber = _puzzleSize * _puzzleSize;
             _solutions = new SudokuByte[_cellNumber];
 
             // The box table is static, so it is built only when it is absent or was sized for
@@ -237,7 +237,7 @@ namespace Syrobex.iSudoku
             get { return _raiseStateChangedEvent; }
             set { _raiseStateChangedEvent = value; }
         }
-        public byte CellNumber
+        public int CellNumber
         {
             get { return _cellNumber; }
         }

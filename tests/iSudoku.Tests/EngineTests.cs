@@ -175,6 +175,15 @@ namespace Syrobex.iSudoku.Tests
                     Assert.Equal(!seen, candidates[p][n - 1]);
                 }
             }
+
+            // A 16-size board has 256 cells, one more than a byte counts.
+            PuzzleState big = new PuzzleState(16);
+            big[15] = 16;
+            big[255] = 1;
+            candidates = Candidates(big);
+            Assert.Equal(256, candidates.Length);
+            Assert.Equal(Enumerable.Range(1, 15), candidates[0].GetSetBits());
+            Assert.Equal(Enumerable.Range(2, 15), candidates[240].GetSetBits());
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace Syrobex.iSudoku.Techniques
 			ArrayList changedPositions = null;
 
             byte puzzleSize = state.PuzzleSize;
-            byte cellNumber = state.CellNumber;
+            int cellNumber = state.CellNumber;
 
             int foundLocation = -1;
             PuzzleUnit foundUnit = PuzzleUnit.Box;
